@@ -1,0 +1,366 @@
+using System;
+using XnaGame;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
+using XnaGame.Actions;
+using XnaGame.Renderables;
+using XnaGame.Engine;
+using XnaGame.Utillities;
+
+
+namespace ShatterGame
+{
+    /// <summary>
+    /// Forest backdrop made of left and right tile pairs 1920 units apart, with layers drifting at
+    /// different speeds as the parent moves. The fields named city are tree layers.
+    /// </summary>
+    public class TreeBack : SpriteObject
+    {
+        SpriteObject backLeft, backRight;
+        SpriteObject floorLeft, floorRight;
+        SpriteObject mistLeft, mistRight, mistBackLeft, mistBackRight;
+        GameObject city2Left, city2Right;
+        SpriteObject city3Left, city3Right;
+        Vector3 _lastPosition = new Vector3(-1, -1, -1);
+
+        public TreeBack(Texture2D tx) : base(tx)
+        {
+            Dictionary<string, Texture2D> textures = XnaGame.XnaGame.GameContext.Textures;
+
+            backLeft = new SpriteObject(textures["Art/tree_scape/background"]);
+            backRight = new SpriteObject(textures["Art/tree_scape/background"]);
+            floorLeft = new SpriteObject(textures["Art/tree_scape/floor_right"]);
+            floorRight = new SpriteObject(textures["Art/tree_scape/floor_right"]);
+            mistBackLeft = new SpriteObject(textures["Art/tree_scape/backmist_left"]);
+            mistBackRight = new SpriteObject(textures["Art/tree_scape/backmist_right"]);
+            mistLeft = new SpriteObject(textures["Art/tree_scape/frontmist_left"]);
+            mistRight = new SpriteObject(textures["Art/tree_scape/frontmist_right"]);
+            city2Left = new SpriteObject(textures["Art/tree_scape/fronttrees_left"]);
+            city2Right = new SpriteObject(textures["Art/tree_scape/fronttrees_right"]);
+            city3Left = new SpriteObject(textures["Art/tree_scape/backtrees_left"]);
+            city3Right = new SpriteObject(textures["Art/tree_scape/backtrees_right"]);
+
+            //BACKGROUND
+            AddChild(backLeft);
+            AddChild(backRight);
+
+            //FLOOR
+            AddChild(floorLeft);
+            AddChild(floorRight);
+
+            //MIST
+            AddChild(mistLeft);
+            AddChild(mistRight);
+
+            AddChild(mistBackLeft);
+            AddChild(mistBackRight);
+
+            //MID-BACKGROUND BUILDINGS
+            AddChild(city2Left);
+            AddChild(city2Right);
+
+            AddChild(city3Left);
+            AddChild(city3Right);
+
+            SetPositions();
+
+        }
+        /// <summary>
+        /// Resets every layer to its starting place and clears the last known parent position, so
+        /// the next tick restarts the movement from there.
+        /// </summary>
+        public void SetPositions()
+        {
+            //BACKGROUND
+            backLeft.Position = new Vector3(0, 0, -20);
+            backRight.Position = new Vector3(1920, 0, -20);
+
+            //floor
+            floorLeft.Position = new Vector3(0, -838, -18);
+            floorRight.Position = new Vector3(1920, -838, -18);
+            
+            //MIST
+            mistLeft.Position = new Vector3(0, -687, -1);
+            mistRight.Position = new Vector3(1920, -666, -1);
+
+            mistBackLeft.Position = new Vector3(0, -425, -4);
+            mistBackRight.Position = new Vector3(1920, -350, -4);
+
+            // These faded alphas are overwritten on the next tick, when OnTick copies this
+            // object's colour to every layer.
+            mistBackLeft.Color = new Color(255, 255, 255, 100);
+            mistBackRight.Color = new Color(255, 255, 255, 100);
+
+            //CITY2
+            city2Left.Position = new Vector3(0, -109, -3);
+            city2Right.Position = new Vector3(1920, -129, -3);
+
+            //CITY3
+            city3Left.Position = new Vector3(0, -29, -5);
+            city3Right.Position = new Vector3(1920, 0, -5);
+            
+            _lastPosition = new Vector3(-1, -1, -1);
+        }
+        /// <summary>
+        /// Each tick copies this object's colour to all layers, then shifts the moving layers by
+        /// how far the parent moved since the last tick.
+        /// </summary>
+        protected override void OnTick(TimeSpan dt)
+        {
+
+            //BACKGROUND
+            backLeft.Color = this.Color;
+            backRight.Color = this.Color;
+            
+            //floor
+            floorLeft.Color = this.Color;
+            floorRight.Color = this.Color;
+
+            //MIST
+            mistLeft.Color = this.Color;
+            mistRight.Color = this.Color;
+            
+            mistBackLeft.Color = this.Color;
+            mistBackRight.Color = this.Color;
+
+            //CITY2
+            city2Left.Color = this.Color;
+            city2Right.Color = this.Color;
+            
+            //CITY3
+            city3Left.Color = this.Color;
+            city3Right.Color = this.Color;
+
+            // (-1, -1) marks "no position recorded yet". The first tick uses the current position,
+            // so diff is 0 and nothing jumps. A parent that really sits at (-1, -1) would read as
+            // the same unrecorded state.
+            if (_lastPosition.X == -1 && _lastPosition.Y == -1)
+            {
+                // Parent must be set before the first tick, since it is read with no null check.
+                _lastPosition = Parent.Position;
+            }
+
+            //ok, now since we last called this, we've moved forward
+            float diff = (_lastPosition.X - Parent.Position.X) / 100;
+
+            mistLeft.Position += new Vector3(-15 * diff, 0, 0);
+            mistRight.Position += new Vector3(-15 * diff, 0, 0);
+            mistBackLeft.Position += new Vector3(-15 * diff, 0, 0);
+            mistBackRight.Position += new Vector3(-15 * diff, 0, 0);
+            
+            city2Left.Position += new Vector3(-3 * diff, 0, 0);
+            city2Right.Position += new Vector3(-3 * diff, 0, 0);
+            
+            city3Left.Position += new Vector3(-10 * diff, 0, 0);
+            city3Right.Position += new Vector3(-10 * diff, 0, 0);
+
+            // Storing the position after applying the shift makes each tick use only that tick's
+            // movement, so the offsets add up without counting any move twice.
+            _lastPosition = Parent.Position;
+
+            base.OnTick(dt);
+        }
+
+    }
+
+    /// <summary>
+    /// City backdrop made the same way as TreeBack. It adds a star layer and two groups of
+    /// buildings. SetPositions is not called in the constructor, so the caller must call it before
+    /// the layers are placed.
+    /// </summary>
+    public class CityBack : SpriteObject
+    {
+        SpriteObject backLeft, backRight;
+        SpriteObject floorLeft, floorRight;
+        SpriteObject mistLeft, mistRight, starsLeft, starsRight;
+        GameObject city1Left, city1Right;
+        GameObject city2Left, city2Right;
+        SpriteObject city3Left, city3Right;
+        /// <summary>
+        /// b6 to b8 reuse the textures of b2 to b4 to fill the right-hand group.
+        /// </summary>
+        SpriteObject b1, b2, b3, b4, b5, b6, b7, b8;
+        Vector3 _lastPosition = new Vector3(-1, -1, -1);
+
+        public CityBack(Texture2D tx) : base(tx) 
+        {
+            Dictionary<string, Texture2D> textures = XnaGame.XnaGame.GameContext.Textures;
+
+            backLeft = new SpriteObject(textures["Art/city_scape/background_2"]);
+            backRight = new SpriteObject(textures["Art/city_scape/background_2"]);
+            floorLeft = new SpriteObject(textures["Art/city_scape/floor_left"]);
+            floorRight = new SpriteObject(textures["Art/city_scape/floor_right"]);
+            mistLeft = new SpriteObject(textures["Art/city_scape/mist_left"]);
+            mistRight = new SpriteObject(textures["Art/city_scape/mist_right"]);
+            starsLeft = new SpriteObject(textures["Art/city_scape/stars_left"]);
+            starsRight = new SpriteObject(textures["Art/city_scape/stars_right"]);
+            city2Left = new SpriteObject(textures["Art/city_scape/city1_left"]);
+            city2Right = new SpriteObject(textures["Art/city_scape/city1_right"]);
+            city1Left = new GameObject();
+            city1Right = new GameObject();
+            city3Left = new SpriteObject(textures["Art/city_scape/city3_left"]);
+            city3Right = new SpriteObject(textures["Art/city_scape/city3_right"]);
+
+            b1 = new SpriteObject(textures["Art/city_scape/building_1"]);
+            b2 = new SpriteObject(textures["Art/city_scape/building_2"]);
+            b3 = new SpriteObject(textures["Art/city_scape/building_3"]);
+            b4 = new SpriteObject(textures["Art/city_scape/building_4"]);
+            b5 = new SpriteObject(textures["Art/city_scape/building_5"]);
+            b6 = new SpriteObject(textures["Art/city_scape/building_2"]);
+            b7 = new SpriteObject(textures["Art/city_scape/building_3"]);
+            b8 = new SpriteObject(textures["Art/city_scape/building_4"]);
+
+            city1Left.AddChild(b1);
+            city1Left.AddChild(b2);
+            city1Left.AddChild(b3);
+            city1Left.AddChild(b4);
+
+            city1Right.AddChild(b5);
+            city1Right.AddChild(b6);
+            city1Right.AddChild(b7);
+            city1Right.AddChild(b8);
+
+            //BACKGROUND
+            AddChild(backLeft);
+            AddChild(backRight);
+
+            //FLOOR
+            AddChild(floorLeft);
+            AddChild(floorRight);
+
+            //MIST
+            AddChild(mistLeft);
+            AddChild(mistRight);
+
+            AddChild(starsLeft);
+            AddChild(starsRight);
+            
+            //MID-BACKGROUND BUILDINGS
+            AddChild(city1Left);
+            AddChild(city1Right);
+
+            AddChild(city2Left);
+            AddChild(city2Right);
+
+            AddChild(city3Left);
+            AddChild(city3Right);
+
+        }
+
+        public void SetPositions()
+        {
+
+
+            //buildings
+            b1.Position = new Vector3(100, -847 + b1.Height, 0);
+            b2.Position = new Vector3(400, -847 + b2.Height, 0);
+            b3.Position = new Vector3(800, -847 + b3.Height, 0);
+            b4.Position = new Vector3(1200, -847 + b4.Height, 0);
+            b5.Position = new Vector3(1600, -847 + b5.Height, 0);
+            b6.Position = new Vector3(2000, -847 + b6.Height, 0);
+            b7.Position = new Vector3(2500, -847 + b7.Height, 0);
+            b8.Position = new Vector3(3200, -847 + b8.Height, 0);
+
+            //BACKGROUND
+            backLeft.Position = new Vector3(0, 0, -20);
+            backRight.Position = new Vector3(1920, 0, -20);
+
+            //floor
+            floorLeft.Position = new Vector3(0, -855, -18);
+            floorRight.Position = new Vector3(1920, -855, -18);
+
+            starsLeft.Position = new Vector3(97, 0, -19);
+            starsRight.Position = new Vector3(1920, 0, -19);
+            //MIST
+            mistLeft.Position = new Vector3(0, -714, -1);
+            mistRight.Position = new Vector3(1920, -746, -1);
+
+            //CITY2
+            city2Left.Position = new Vector3(0, -370, -3);
+            city2Right.Position = new Vector3(1920, -370, -3);
+
+            city1Left.Position = new Vector3(60, 0, -2);
+            // Both building groups share the same offset. The right group is placed by its
+            // buildings' x values of 1600 to 3200, not by this offset.
+            city1Right.Position = new Vector3(60, 0, -2);
+
+            //CITY3
+            city3Left.Position = new Vector3(0, 0, -4);
+            city3Right.Position = new Vector3(1920, -120, -4);
+
+            _lastPosition = new Vector3(-1, -1, -1);
+
+        }
+
+        /// <summary>
+        /// The building sprites get their colour one by one, because they sit inside container
+        /// groups and not directly under this object.
+        /// </summary>
+        protected override void OnTick(TimeSpan dt)
+        {
+            for (int i = 0; i < city1Left.Children.Count; i++)
+            {
+                city1Left.Children[i].Color = this.Color;
+            }
+
+            for (int i = 0; i < city1Right.Children.Count; i++)
+            {
+                city1Right.Children[i].Color = this.Color;
+            }
+
+
+            //BACKGROUND
+            backLeft.Color = this.Color;
+            backRight.Color = this.Color;
+
+            //floor
+            floorLeft.Color = this.Color;
+            floorRight.Color = this.Color;
+
+            //MIST
+            mistLeft.Color = this.Color;
+            mistRight.Color = this.Color;
+
+            starsLeft.Color = this.Color;
+            starsRight.Color = this.Color;
+
+            //CITY
+            city2Left.Color = this.Color;
+            city2Right.Color = this.Color;
+
+            city1Left.Color = this.Color;
+            city1Right.Color = this.Color;
+
+            //CITY3
+            city3Left.Color = this.Color;
+            city3Right.Color = this.Color;
+
+            if (_lastPosition.X == -1 && _lastPosition.Y == -1)
+            {
+                _lastPosition = Parent.Position;
+            }
+
+            //ok, now since we last called this, we've moved forward
+            float diff = (_lastPosition.X - Parent.Position.X) / 100;
+
+
+            //MIST
+            mistLeft.Position += new Vector3(-15 * diff, 0, 0);
+            mistRight.Position += new Vector3(-15 * diff, 0, 0);
+
+            //CITY
+            city2Left.Position += new Vector3(-3 * diff, 0, 0);
+            city2Right.Position += new Vector3(-3 * diff, 0, 0);
+
+            //CITY3
+            city3Left.Position += new Vector3(-5 * diff, 0, 0);
+            city3Right.Position += new Vector3(-5 * diff, 0, 0);
+
+            _lastPosition = Parent.Position;
+
+            base.OnTick(dt);
+        }
+
+    }
+}
