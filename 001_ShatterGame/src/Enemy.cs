@@ -16,7 +16,7 @@ namespace ShatterGame
     {
         public enum EnemyType
         {
-            Red, Green, Orange, Blue, Pink, Puff,D9,Stealth,Speedy
+            Orange, Green, Blue, Red, Pink, Stealth, Speedy, Puff, D9, Pod = Pink, GreenClassic = Green, Yellow = Speedy
         }
 
         private EnemyType _type;

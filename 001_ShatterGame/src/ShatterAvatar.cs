@@ -14,7 +14,6 @@ using XnaGame.Renderables;
 using Microsoft.Xna.Framework.Storage;
 using CustomAnimations;
 using System.Xml.Serialization;
-using XnaGame.Gui;
 using XnaGame.Actions;
 using System.IO;
 #endregion

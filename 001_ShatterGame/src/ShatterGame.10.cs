@@ -13,9 +13,7 @@ using XnaGame.Renderables;
 using Microsoft.Xna.Framework.Storage;
 using CustomAnimations;
 using System.Xml.Serialization;
-using XnaGame.Gui;
 using XnaGame.Actions;
-using Microsoft.Xna.Framework.Net.Rules;
 #endregion
 
 namespace ShatterGame

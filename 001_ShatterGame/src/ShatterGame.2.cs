@@ -1,10 +1,8 @@
 using System;
 using XnaGame;
-using XnaGame.Collisions;
 using XnaGame.Renderables;
 using XnaGame.Actions;
 using XnaGame.Utillities;
-using XnaGame.Cameras;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

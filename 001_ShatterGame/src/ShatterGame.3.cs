@@ -5,11 +5,9 @@ using System.Xml.Serialization;
 using XnaGame;
 using XnaGame.Actions;
 using XnaGame.Input;
-using XnaGame.Controls;
 using XnaGame.Sounds;
 using XnaGame.Utillities;
 using XnaGame.Renderables;
-using XnaGame.Collision;
 using ShatterGame.Dialogs;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Media;
@@ -602,7 +600,7 @@ namespace ShatterGame
         {
             // On the attract screens nothing is paused, and the base pause handling is skipped
             // too.
-            if (GameState == PlayState.AttractMenu || GameState == PlayState.AttractMode)
+            if (GameState == PlayState.AttractModeMenu || GameState == PlayState.AttractMode)
             {
                 return;
             }
@@ -616,7 +614,7 @@ namespace ShatterGame
 
             // Only a multiplayer game shows the paused dialog. Unpausing restores MultiPlayerLoop
             // only from the Paused state.
-            if (GameState == PlayState.MultiPlayerLoop)
+            if (GameState == PlayState.PlayGame)
             {
                 PausedDialog pausedDialog = (PausedDialog)GameObjects["PausedDialog"];
                 pausedDialog.PopIn(SceneRoot);
@@ -657,7 +655,7 @@ namespace ShatterGame
                 PausedDialog pausedDialog = (PausedDialog)GameObjects["PausedDialog"];
                 pausedDialog.PopOut();
 
-                GameState = PlayState.MultiPlayerLoop;
+                GameState = PlayState.PlayGame;
             }
 
             Sound.ResumeAllSounds();
@@ -865,7 +863,7 @@ namespace ShatterGame
                 // Score and wave are zeroed before NextWave, so the first wave is computed from
                 // wave 0.
                 NextWave();
-                GameState = PlayState.MultiPlayerLoop;
+                GameState = PlayState.PlayGame;
 
                 TextWave.Visible = true;
                 TextScore.Visible = true;

@@ -11,8 +11,6 @@ using Microsoft.Xna.Framework.Media;
 using XnaGame;
 using XnaGame.Renderables;
 using XnaGame.Actions;
-using XnaGame.Sound;
-using XnaGame.Dialogs;
 
 using ShatterGame.Dialogs;
 
@@ -55,7 +53,7 @@ namespace ShatterGame
             {
                 // Only the chosen player's controller drives the menus. Other controllers are
                 // listened to only while joining, on the press-start screen and during play.
-                if (player != ChosenPlayer && GameState != PlayState.MultiStart && GameState != PlayState.PressStart && GameState != PlayState.PlayGame)
+                if (player != ChosenPlayer && GameState != PlayState.MultiOptions && GameState != PlayState.AttractMode && GameState != PlayState.PlayGame)
                 {
                     return;
                 }
@@ -104,7 +102,7 @@ namespace ShatterGame
                     }
                 }
 
-                else if (GameState == PlayState.PressStart)
+                else if (GameState == PlayState.AttractMode)
                 {
                     if (b == Buttons.Start)
                     {
@@ -183,17 +181,17 @@ namespace ShatterGame
                     {
                         ((InstructionsDialog)GameObjects["Instructions"]).Visible = false;
                         ((MenuDialog)GameObjects["MainMenu"]).PopIn(SceneRoot);
-                        GameState = PlayState.MainMenu;
+                        GameState = PlayState.AttractModeMenu;
                     }
                 }
-                else if (GameState == PlayState.MultiStart)
+                else if (GameState == PlayState.MultiOptions)
                 {
                     if (b == Buttons.Start)
                     {
                         // Start only creates an avatar for a controller that has not joined yet. A
                         // signed-out controller is asked to sign in, which takes one profile and
                         // allows offline accounts.
-                        if (_multiStates[(int)player] == MultiPlayerState.NotJoined)
+                        if (_multiStates[(int)player] == MultiPlayerState.Default)
                         {
                             SignedInGamer g = Gamer.SignedInGamers[player];
                             if (g != null)
@@ -216,7 +214,7 @@ namespace ShatterGame
                         {
                             // Input is ignored while the avatar is still animating, so a state
                             // change never interrupts its current action.
-                            if (_shatterAvatars[(int)player].CurrentAction == ShatterAvatar.AvatarAction.Idle)
+                            if (_shatterAvatars[(int)player].CurrentAction == ShatterAvatar.AvatarState.Idle)
                             {
                                 SignedInGamer g = Gamer.SignedInGamers[player];
                                 // B steps back one level. Ready goes back to Joined, and the glow
@@ -234,7 +232,7 @@ namespace ShatterGame
                                 }
                                 else if (_multiStates[(int)player] == MultiPlayerState.Joined)
                                 {
-                                    GameState = PlayState.MainMenu;
+                                    GameState = PlayState.AttractModeMenu;
                                     SetUpForMenu();
                                 }
                             }
@@ -244,7 +242,7 @@ namespace ShatterGame
                     {
                         if (_shatterAvatars[(int)player] != null)
                         {
-                            if (_shatterAvatars[(int)player].CurrentAction == ShatterAvatar.AvatarAction.Idle && _multiStates[(int)player] == MultiPlayerState.Joined)
+                            if (_shatterAvatars[(int)player].CurrentAction == ShatterAvatar.AvatarState.Idle && _multiStates[(int)player] == MultiPlayerState.Joined)
                             {
                                 SignedInGamer g = Gamer.SignedInGamers[player];
                                 if (g != null)
@@ -272,7 +270,7 @@ namespace ShatterGame
                         }
                     }
                 }
-                else if (GameState == PlayState.MainMenu)
+                else if (GameState == PlayState.AttractModeMenu)
                 {
                     // B returns to the press-start screen only while the menu is enabled, that is,
                     // not in the middle of a pop-in or pop-out.

@@ -9,12 +9,8 @@ using Microsoft.Xna.Framework.Media;
 
 using XnaGame;
 using XnaGame.Actions;
-using XnaGame.Controls;
-using XnaGame.GamerServiceComponent;
 using XnaGame.Renderables;
-using XnaGame.Renderables.Primitives;
 using XnaGame.Sounds;
-using XnaGame.Storage;
 using XnaGame.Utillities;
 
 using ShatterGame.Dialogs;
@@ -312,7 +308,7 @@ namespace ShatterGame
             // previous game's value.
             NextWave();
             Score = 0;
-            GameState = PlayState.Play;
+            GameState = PlayState.PlayGame;
             TextWave.Visible = true;
             TextScore.Visible = true;
 
@@ -348,7 +344,7 @@ namespace ShatterGame
 
         public void CreateAvatar(PlayerIndex player)
         {
-            if (GameState == PlayState.NewPlayer)
+            if (GameState == PlayState.MultiOptions)
             {
                 int index = (int)player;
                 _multiStart[index].Visible = false;
@@ -568,7 +564,7 @@ namespace ShatterGame
             CurrentMedal = null;
             CurrentMedalLabel = null;
 
-            GameState = PlayState.Win;
+            GameState = PlayState.WaveOver;
             RemoveMedals();
             ((WaveComplete)GameObjects["WaveComplete"]).PopIn(SceneRoot, _trophieslist);
 

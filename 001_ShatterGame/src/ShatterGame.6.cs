@@ -106,7 +106,7 @@ namespace ShatterGame
 
                     // The aim rotation is only applied in play state under player control;
                     // otherwise the gun keeps Identity and points along the bone.
-                    if (GameState == PlayState.Game && _shatterAvatars[i].CurrentAction == ShatterAvatar.AvatarState.PlayerControlled)
+                    if (GameState == PlayState.PlayGame && _shatterAvatars[i].CurrentAction == ShatterAvatar.AvatarState.PlayerControlled)
                     {
                         // get the angle from the guns position to the point on screen
                         float angle = (float)Math.Atan2(yCursor - yAvatar, xCursor - xAvatar);

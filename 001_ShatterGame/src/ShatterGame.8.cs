@@ -303,7 +303,7 @@ namespace ShatterGame
             CreateSprites();
 
             // Load Camera
-            RenderManager.Camera = new Camera(Camera.CameraStyle.OnePoint);
+            RenderManager.Camera = new Camera(Camera.CameraStyle.Orthographic);
 
             // Load GameAudioEngine
             GameAudioEngine = new AudioEngine(@"Content/ShatterGame.xgs");

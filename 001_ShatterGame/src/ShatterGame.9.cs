@@ -8,9 +8,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
-using XnaGame.Interfaces;
-using XnaGame.Controllers;
-using XnaGame.Dialogs;
 using XnaGame.Sounds;
 using ShatterGame.Dialogs;
 

@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Media;
 
 using XnaGame;
 using XnaGame.Renderables;
-using XnaGame.Menus;
 using XnaGame.Sounds;
 using XnaGame.Utillities;
 
@@ -289,7 +288,7 @@ namespace ShatterGame
 
             // The avatar is put into the scene only while players are being chosen. In other
             // states only the slot and name are updated.
-            if (GameState == PlayState.SelectPlayer)
+            if (GameState == PlayState.MultiOptions)
             {
                 CreateAvatar(args.Gamer.PlayerIndex);
             }

@@ -412,7 +412,7 @@ namespace ShatterGame
 			#endregion
 			#region Update Guns
 			UpdateGuns();
-			if (GameState == PlayState.Start)
+			if (GameState == PlayState.AttractMode)
 			{
 				for (PlayerIndex i = PlayerIndex.One; i <= PlayerIndex.Four; i++)
 				{
@@ -456,7 +456,7 @@ namespace ShatterGame
 					}
 				}
 			}			
-			else if (GameState == PlayState.Playing && GamePaused == false)
+			else if (GameState == PlayState.PlayGame && GamePaused == false)
 			{
 				if (IsMultiplayerGame == false)
 				{

@@ -14,11 +14,7 @@ using XnaGame.Actions;
 using XnaGame;
 using XnaGame.Renderables;
 using XnaGame.Engine;
-using XnaGame.Controllers;
-using XnaGame.RenderControllers;
 using XnaGame.Utillities;
-using XnaGame.Misc;
-using XnaGame.Actions.Easing;
 
 #endregion
 

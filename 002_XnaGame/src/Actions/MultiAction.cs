@@ -20,7 +20,7 @@ namespace XnaGame.Actions
             }
         }
 
-        public static MultiAction Create(GameAction[] actions)
+        public static MultiAction Create(params GameAction[] actions)
         {
             if (_multiType == null)
                 _multiType = typeof(MultiAction);
