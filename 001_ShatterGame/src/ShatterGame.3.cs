@@ -94,6 +94,7 @@ namespace ShatterGame
                 // it is already under the scene root.
                 player.RemoveFromParent();
                 SceneRoot.AddChild(player);
+                player.Visible = true;
                 player.Position = new Vector3(_multiPads[0].Position.X + _multiPads[0].Width / 2, AvatarFloorLine, -1000);
             }
         }

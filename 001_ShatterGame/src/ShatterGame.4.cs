@@ -69,6 +69,7 @@ namespace ShatterGame
                     }
                     else if (sel == PausedDialog.Selection.QuitToMenu)
                     {
+                        ResumeAllSound();
                         SetUpForMenu();
                     }
                 }

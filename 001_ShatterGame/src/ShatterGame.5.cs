@@ -425,11 +425,11 @@ namespace ShatterGame
             gunpostion.Z = DepthBullet;
 
             int cursor = index;
-            // In single player all aiming uses cursor slot 4 (PlayerIndex.Four), the cursor
+            // In single player all aiming uses cursor slot 4, the cursor
             // StartSinglePlayer attaches. Input from any pad other than ChosenPlayer is ignored.
             if (!IsMultiplayerGame)
             {
-                cursor = (int)PlayerIndex.Four;
+                cursor = 4;
                 if (player != ChosenPlayer)
                 {
                     return;
@@ -571,7 +571,7 @@ namespace ShatterGame
             // The summary gets 5 s plus 0.23 s per medal earned. For example, 10 medals give 7.3 s
             // before the next wave.
             NextLevelTimer = TimeSpan.FromSeconds(5 + (0.23 * _trophieslist.Count));
-            _playerCusors[(int)PlayerIndex.Four].RunAction(ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(0.25f)));
+            _playerCusors[4].RunAction(ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(0.25f)));
             // All five cursors fade: slot 4 above and pad slots 0 to 3 here. Avatars stop taking
             // control before the looping celebrate animation starts.
             for (int i = 0; i < 4; i++)

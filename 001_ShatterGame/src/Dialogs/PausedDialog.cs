@@ -133,8 +133,8 @@ namespace ShatterGame.Dialogs
         // This processes the controller
         public Selection ButtonPushed(Buttons b)
         {
-            // B always means Resume, whatever is selected.
-            if (b == Buttons.B)
+            // B, or Start that paused the game, always means Resume, whatever is selected.
+            if (b == Buttons.B || b == Buttons.Start)
                 return Selection.Resume;
             else if (b == Buttons.DPadUp || b == Buttons.LeftThumbstickUp || b == Buttons.RightThumbstickUp)
             {

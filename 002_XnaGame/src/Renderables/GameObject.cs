@@ -270,8 +270,9 @@ namespace XnaGame.Renderables
 
         protected override void OnChildrenChanged()
         {
-            // Only this object's world flag is set here; descendants are not revisited.
-            _worldDirty = true;
+            // Dirties the whole subtree, so an added child drops a world matrix cached under its
+            // old parent.
+            DirtyChildren();
             base.OnChildrenChanged();
         }
 

@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+// The game and the stand-in console hold static state, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ShatterGame.Tests
+{
+    /// <summary>
+    /// Runs the game as Program.Main does, with a pad session on standard input, in a fresh current
+    /// folder (where the saved games go), and gives back what it printed.
+    /// </summary>
+    public static class Play
+    {
+        public static string Run(string session, out ShatterGame game)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "shatter-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return RunIn(folder, session, out game);
+        }
+
+        public static string RunIn(string folder, string session, out ShatterGame game)
+        {
+            TextReader oldIn = Console.In;
+            TextWriter oldOut = Console.Out;
+            string oldDir = Environment.CurrentDirectory;
+            StringWriter output = new StringWriter();
+            try
+            {
+                Environment.CurrentDirectory = folder;
+                Console.SetIn(new StringReader(session));
+                Console.SetOut(output);
+                using (game = new ShatterGame())
+                {
+                    game.Run();
+                }
+            }
+            finally
+            {
+                Console.SetIn(oldIn);
+                Console.SetOut(oldOut);
+                Environment.CurrentDirectory = oldDir;
+            }
+            return output.ToString();
+        }
+
+        /// <summary>
+        /// The lines the last `screen` command printed.
+        /// </summary>
+        public static string LastScreen(string output)
+        {
+            int at = output.LastIndexOf("screen\n", StringComparison.Ordinal);
+            return at < 0 ? "" : output.Substring(at);
+        }
+
+        public static T Field<T>(object target, string name)
+        {
+            Type type = target.GetType();
+            while (type != null)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field != null)
+                {
+                    return (T)field.GetValue(target);
+                }
+                type = type.BaseType;
+            }
+            throw new ArgumentException("no field " + name);
+        }
+
+        /// <summary>
+        /// Signs Ann in on pad One and brings up the menu.
+        /// </summary>
+        public const string ToMenu = "signin One Ann\nwait 5\npress One Start\nwait 90\n";
+    }
+}
