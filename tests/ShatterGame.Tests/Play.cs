@@ -34,6 +34,9 @@ namespace ShatterGame.Tests
                 Console.SetOut(output);
                 using (game = new ShatterGame())
                 {
+                    // Seeded, so that every run of a session plays the same enemies.
+                    XnaGame.XnaGame.Random = new Random(3);
+                    typeof(Enemy).GetField("Random", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Random(4));
                     game.Run();
                 }
             }

@@ -47,7 +47,7 @@ namespace ShatterGame.Tests
             StringBuilder session = new StringBuilder(Play.ToMenu + "press One A\nstick One Right 0 1\nwait 18\nstick One Right 0 0\n"
                 + "stick One Left 1 0\nwait 90\nstick One Left 0 0\nhold One LeftTrigger\n");
             for (int i = 0; i < 150; i++) session.Append("press One RightTrigger\nwait 29\n");
-            session.Append("release One LeftTrigger\nwait 1500\npress One A\nwait 60\n");
+            session.Append("release One LeftTrigger\nwait 3000\npress One A\nwait 60\n");
             string folder = Path.Combine(Path.GetTempPath(), "shatter-t2-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             ShatterGame game;
@@ -69,8 +69,9 @@ namespace ShatterGame.Tests
             expected.RemoveAt(0);
             Assert.Equal(expected.ToArray(), saved.Score);
             int place = Array.FindAll(Defaults(), s => s < game.Score).Length - 1;
+            Assert.True(place >= 0, "the score enters the table");
             Assert.Equal(place, Play.Field<int>(game, "LastScoreInsert"));
-            Assert.Equal(place < 0 ? "Guest" : "Ann", saved.PlayerName[Math.Max(place, 0)]);
+            Assert.Equal("Ann", saved.PlayerName[place]);
 
             output = Play.RunIn(folder, OpenHighScores, out game);
             AssertRows(Play.LastScreen(output), saved.PlayerName, saved.Score);
