@@ -79,7 +79,7 @@ namespace ShatterGame.Tests
         public void SignInAndStart_ReachMenuWithAvatar_UnsignedStartAsksSignIn()
         {
             ShatterGame game;
-            string output = Play.Run("press Two Start\nwait 30\nscreen\n" + Play.ToMenu + "screen\n", out game);
+            string output = Play.Run("press Two Start\nwait 60\nscreen\n" + Play.ToMenu + "screen\n", out game);
             string[] screens = Screens(output);
             Assert.Contains("guide sign-in", screens[0]);
             Assert.Contains("press_start", screens[1]);

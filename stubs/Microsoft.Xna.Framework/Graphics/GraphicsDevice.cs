@@ -38,12 +38,16 @@ namespace Microsoft.Xna.Framework.Graphics
             if (fx == null || vertices == null)
                 return;
             Vector2 min = new Vector2(float.MaxValue, float.MaxValue);
+            bool seen = !fx.VertexColorEnabled;
             for (int i = vertexOffset; i < vertexOffset + numVertices; i++)
             {
+                seen |= vertices[i].Color.A > 0;
                 Vector2 p = FrameRecord.ToScreen(Vector3.Transform(vertices[i].Position, fx.World), fx.View, fx.Projection);
                 min = new Vector2(Math.Min(min.X, p.X), Math.Min(min.Y, p.Y));
             }
-            FrameRecord.Add("quad " + (fx.Texture?.Name ?? "-") + " " + FrameRecord.At(min));
+            // A quad whose vertex colours are all fully transparent shows nothing.
+            if (seen)
+                FrameRecord.Add("quad " + (fx.Texture?.Name ?? "-") + " " + FrameRecord.At(min));
         }
     }
 
