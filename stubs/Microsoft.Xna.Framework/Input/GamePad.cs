@@ -39,18 +39,16 @@ namespace Microsoft.Xna.Framework.Input
         private readonly bool connected;
         private readonly Buttons down;
         private readonly GamePadThumbSticks thumbSticks;
-        private readonly GamePadTriggers triggers;
 
         /// <summary>
         /// A thumbstick direction button is down when the stick is past 0.5 on that axis, as XNA's
-        /// (e.g. LeftThumbstickUp when Left.Y > 0.5). A trigger button is down past XInput's
-        /// 30/255 pull; held triggers are a full pull, so those buttons are exactly the held ones.
+        /// (e.g. LeftThumbstickUp when Left.Y > 0.5). Held triggers are a full pull, so the trigger
+        /// buttons are exactly the held ones.
         /// </summary>
         internal GamePadState(Buttons held, Vector2 left, Vector2 right)
         {
             connected = true;
             thumbSticks = new GamePadThumbSticks(left, right);
-            triggers = new GamePadTriggers((held & Buttons.LeftTrigger) != 0 ? 1f : 0f, (held & Buttons.RightTrigger) != 0 ? 1f : 0f);
             down = held
                 | Stick(left, Buttons.LeftThumbstickLeft, Buttons.LeftThumbstickRight, Buttons.LeftThumbstickDown, Buttons.LeftThumbstickUp)
                 | Stick(right, Buttons.RightThumbstickLeft, Buttons.RightThumbstickRight, Buttons.RightThumbstickDown, Buttons.RightThumbstickUp);
@@ -63,17 +61,11 @@ namespace Microsoft.Xna.Framework.Input
 
         public bool IsConnected { get { return connected; } }
         public GamePadThumbSticks ThumbSticks { get { return thumbSticks; } }
-        public GamePadTriggers Triggers { get { return triggers; } }
 
         /// <summary>True when every button in the given flags is down.</summary>
         public bool IsButtonDown(Buttons button)
         {
             return (down & button) == button;
-        }
-
-        public bool IsButtonUp(Buttons button)
-        {
-            return (down & button) != button;
         }
     }
 
@@ -90,21 +82,6 @@ namespace Microsoft.Xna.Framework.Input
 
         public Vector2 Left { get { return left; } }
         public Vector2 Right { get { return right; } }
-    }
-
-    /// <summary>Trigger pulls 0..1.</summary>
-    public struct GamePadTriggers
-    {
-        private readonly float left, right;
-
-        internal GamePadTriggers(float left, float right)
-        {
-            this.left = left;
-            this.right = right;
-        }
-
-        public float Left { get { return left; } }
-        public float Right { get { return right; } }
     }
 
     [Flags]
