@@ -613,7 +613,7 @@ namespace ShatterGame
 
 
 
-            // Only a multiplayer game shows the paused dialog. Unpausing restores MultiPlayerLoop
+            // Only a multiplayer game shows the paused dialog. Unpausing restores PlayGame
             // only from the Paused state.
             if (GameState == PlayState.PlayGame)
             {
