@@ -27,11 +27,6 @@ namespace ShatterGame.Tests
             }
         }
 
-        static int Count(string output, string line)
-        {
-            return output.Split('\n').Length - output.Replace(line + "\n", "").Split('\n').Length;
-        }
-
         [Fact]
         public void ActionsReachTheirEndValuesAndKillActionRemoves()
         {
@@ -89,8 +84,8 @@ namespace ShatterGame.Tests
             ShatterGame game;
             // In trial every Y push asks the marketplace: a held Y once, a second push again.
             string output = Play.Run(Play.ToMenu + "hold One Y\nwait 10\nrelease One Y\nwait 3\npress One Y\npress Two Y\n", out game);
-            Assert.Equal(2, Count(output, "guide marketplace One"));
-            Assert.Equal(1, Count(output, "guide marketplace Two"));
+            Assert.Equal(2, Play.Count(output, "guide marketplace One"));
+            Assert.Equal(1, Play.Count(output, "guide marketplace Two"));
         }
 
         [Fact]
@@ -99,7 +94,7 @@ namespace ShatterGame.Tests
             ShatterGame game;
             string output = Play.Run(Play.ToMenu + "press One DPadDown\npress One DPadDown\npress One DPadDown\npress One A\nwait 5\n", out game);
             StorageManager storage = Framework.StorageManager;
-            Assert.Equal(1, Count(output, "guide storage"));
+            Assert.Equal(1, Play.Count(output, "guide storage"));
             Assert.EndsWith(Path.Combine("SavedGames", Framework.DataFileName, Framework.DataFileName + ".sav"), storage.FilePath);
             Assert.True(Directory.Exists(Path.GetDirectoryName(storage.FilePath)));
 

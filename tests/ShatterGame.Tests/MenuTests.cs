@@ -19,11 +19,6 @@ namespace ShatterGame.Tests
             return output.Split(new[] { "screen\n" }, StringSplitOptions.None);
         }
 
-        static int Count(string text, string what)
-        {
-            return (text.Length - text.Replace(what, "").Length) / what.Length;
-        }
-
         static MenuDialog.Selection Selector(ShatterGame game)
         {
             return Play.Field<MenuDialog.Selection>(game.GameObjects["MainMenu"], "_selectorSpot");
@@ -86,7 +81,7 @@ namespace ShatterGame.Tests
             Assert.DoesNotContain("menu_background", screens[1]);
             Assert.Contains("quad Art/Menu/menu_background", screens[2]);
             Assert.Contains("avatar 300,920", screens[2]);
-            Assert.Equal(1, Count(output, "guide sign-in"));
+            Assert.Equal(1, Play.Count(output, "guide sign-in"));
             Assert.Equal(ShatterGame.PlayState.AttractModeMenu, game.GameState);
             Assert.Equal(PlayerIndex.One, Play.Field<PlayerIndex>(game, "ChosenPlayer"));
         }
@@ -97,7 +92,7 @@ namespace ShatterGame.Tests
             ShatterGame game;
             string output = Play.Run(Play.ToMenu + Down + Down + "press One DPadUp\npress One Y\nwait 5\nscreen\npress One B\nwait 30\nscreen\n", out game);
             string[] screens = Screens(output);
-            Assert.Equal(3, Count(output, "sound select"));
+            Assert.Equal(3, Play.Count(output, "sound select"));
             Assert.Contains("guide marketplace One", output);
             Assert.Contains("menu_selector", screens[1]);
             Assert.DoesNotContain("menu_background", screens[2]);
@@ -115,7 +110,7 @@ namespace ShatterGame.Tests
             Assert.DoesNotContain("menu_selector", screens[1]);
             Assert.DoesNotContain("instructions_back", screens[2]);
             Assert.Contains("menu_selector", screens[2]);
-            Assert.Equal(3, Count(output, "sound select"));
+            Assert.Equal(3, Play.Count(output, "sound select"));
             Assert.Equal(ShatterGame.PlayState.AttractModeMenu, game.GameState);
         }
 
@@ -159,7 +154,7 @@ namespace ShatterGame.Tests
         {
             ShatterGame game;
             string output = Play.Run(Play.ToMenu + Down + Down + Down + Down + "press One A\nscreen\nwait 5\n", out game);
-            Assert.Equal(4, Count(output, "sound select"));
+            Assert.Equal(4, Play.Count(output, "sound select"));
             Assert.DoesNotContain("screen", output);
         }
 
@@ -168,7 +163,7 @@ namespace ShatterGame.Tests
         {
             ShatterGame game;
             string output = Play.Run(Play.ToMenu + "press One DPadUp\n" + Down + Down + Down + Down + Down, out game);
-            Assert.Equal(4, Count(output, "sound select"));
+            Assert.Equal(4, Play.Count(output, "sound select"));
             Assert.Equal(MenuDialog.Selection.Exit, Selector(game));
         }
 

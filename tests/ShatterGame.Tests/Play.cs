@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Microsoft.Xna.Framework;
 using Xunit;
 
 // The game and the stand-in console hold static state, so the tests run one at a time.
@@ -23,30 +24,63 @@ namespace ShatterGame.Tests
 
         public static string RunIn(string folder, string session, out ShatterGame game)
         {
-            TextReader oldIn = Console.In;
-            TextWriter oldOut = Console.Out;
             string oldDir = Environment.CurrentDirectory;
-            StringWriter output = new StringWriter();
+            ShatterGame started = null;
             try
             {
                 Environment.CurrentDirectory = folder;
+                return WithConsole(session, delegate
+                {
+                    using (started = new ShatterGame())
+                    {
+                        // Seeded, so that every run of a session plays the same enemies.
+                        XnaGame.XnaGame.Random = new Random(3);
+                        typeof(Enemy).GetField("Random", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Random(4));
+                        started.Run();
+                    }
+                });
+            }
+            finally
+            {
+                game = started;
+                Environment.CurrentDirectory = oldDir;
+            }
+        }
+
+        /// <summary>
+        /// Goes on with the pad session of a game that Run has run.
+        /// </summary>
+        public static string Then(ShatterGame game, string session)
+        {
+            MethodInfo run = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.PadSession").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
+            return WithConsole(session, delegate { run.Invoke(null, new object[] { game }); });
+        }
+
+        static string WithConsole(string session, Action run)
+        {
+            TextReader oldIn = Console.In;
+            TextWriter oldOut = Console.Out;
+            StringWriter output = new StringWriter();
+            try
+            {
                 Console.SetIn(new StringReader(session));
                 Console.SetOut(output);
-                using (game = new ShatterGame())
-                {
-                    // Seeded, so that every run of a session plays the same enemies.
-                    XnaGame.XnaGame.Random = new Random(3);
-                    typeof(Enemy).GetField("Random", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Random(4));
-                    game.Run();
-                }
+                run();
             }
             finally
             {
                 Console.SetIn(oldIn);
                 Console.SetOut(oldOut);
-                Environment.CurrentDirectory = oldDir;
             }
             return output.ToString();
+        }
+
+        /// <summary>
+        /// How many times the output holds this line.
+        /// </summary>
+        public static int Count(string output, string line)
+        {
+            return (output.Length - output.Replace(line + "\n", "").Length) / (line.Length + 1);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -16,31 +15,10 @@ namespace ShatterGame.Tests
     /// </summary>
     public class PlayTests
     {
-        /// <summary>Goes on with the pad session of a game that Play.Run has run.</summary>
-        static string Then(ShatterGame game, string session)
-        {
-            MethodInfo run = typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.PadSession").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Static);
-            TextReader oldIn = Console.In;
-            TextWriter oldOut = Console.Out;
-            StringWriter output = new StringWriter();
-            try
-            {
-                Console.SetIn(new StringReader(session));
-                Console.SetOut(output);
-                run.Invoke(null, new object[] { game });
-            }
-            finally
-            {
-                Console.SetIn(oldIn);
-                Console.SetOut(oldOut);
-            }
-            return output.ToString();
-        }
-
         static void Until(ShatterGame game, Func<bool> done)
         {
             for (int i = 0; i < 300 && !done(); i++)
-                Then(game, "wait 15\n");
+                Play.Then(game, "wait 15\n");
         }
 
         static void Set(ShatterGame game, string name, int value)
@@ -72,7 +50,7 @@ namespace ShatterGame.Tests
             ShatterGame game = Playing();
             ShatterAvatar avatar = Avatar(game);
             SpriteObject cursor = Play.Field<SpriteObject[]>(game, "_playerCusors")[4];
-            Then(game, "stick One Left 1 0\nstick One Right -1 0.5\nwait 30\nstick One Left 0 0\nstick One Right 0 0\nwait 2\n");
+            Play.Then(game, "stick One Left 1 0\nstick One Right -1 0.5\nwait 30\nstick One Left 0 0\nstick One Right 0 0\nwait 2\n");
             Assert.True(avatar.Position.X > 500 && cursor.Position.X < 960 && cursor.Position.Y > -540);
 
             // A green enemy waits where the cursor points: one shot shatters it and drops ammo.
@@ -81,18 +59,18 @@ namespace ShatterGame.Tests
             enemy.Position = cursor.Position + new Vector3(cursor.Width / 2, -cursor.Height / 2, 0);
             enemy.Velocity = Vector3.Zero;
             AddToScene(game, enemy);
-            string output = Then(game, "press One RightTrigger\nwait 30\n");
+            string output = Play.Then(game, "press One RightTrigger\nwait 30\n");
             Assert.Contains("sound shot", output);
             Assert.False(enemy.Visible);
             Assert.Equal(375, game.Score);
 
-            output = Then(game, "wait 60\nstick One Left -1 0\nwait 120\nstick One Left 1 0\nwait 160\nstick One Left 0 0\n");
+            output = Play.Then(game, "wait 60\nstick One Left -1 0\nwait 120\nstick One Left 1 0\nwait 160\nstick One Left 0 0\n");
             Assert.Contains("sound pickup_1", output);
             Assert.True(Play.Field<int>(game, "AmmoCollected") >= 3 && game.Score >= 600);
 
             // DPad down swaps the sticks: the right one now walks.
             float x = avatar.Position.X;
-            Then(game, "press One DPadDown\nstick One Right -1 0\nwait 30\n");
+            Play.Then(game, "press One DPadDown\nstick One Right -1 0\nwait 30\n");
             Assert.True(game.ReverseControls[0]);
             Assert.True(avatar.Position.X < x - 100);
         }
@@ -107,13 +85,13 @@ namespace ShatterGame.Tests
             pink.Position = Avatar(game).Position + new Vector3(0, 100, 0);
             pink.Velocity = Vector3.Zero;
             AddToScene(game, pink);
-            Then(game, "hold One LeftTrigger\nwait 1\n");
+            Play.Then(game, "hold One LeftTrigger\nwait 1\n");
             game.EnemyFire(pink);
-            Then(game, "wait 60\nrelease One LeftTrigger\nwait 1\n");
+            Play.Then(game, "wait 60\nrelease One LeftTrigger\nwait 1\n");
             Assert.Equal(1000, health[4]);
 
             game.EnemyFire(pink);
-            Assert.Contains("sound getting_hit", Then(game, "wait 10\n"));
+            Assert.Contains("sound getting_hit", Play.Then(game, "wait 10\n"));
             Assert.Equal(840, health[4]);
         }
 
@@ -124,7 +102,7 @@ namespace ShatterGame.Tests
             Set(game, "WaveNumber", 4);
             game.NextWave();
             Assert.Null(game.GetActiveD9());
-            Assert.Contains("sound D9", Then(game, "hold One LeftTrigger\nwait 1300\n"));
+            Assert.Contains("sound D9", Play.Then(game, "hold One LeftTrigger\nwait 1300\n"));
             Assert.Equal(100, game.GetActiveD9().Health);
         }
 
@@ -137,10 +115,10 @@ namespace ShatterGame.Tests
             power.Visible = true;
             power.Position = Avatar(game).Position;
             AddToScene(game, power);
-            Assert.Contains("sound medals_gameplay", Then(game, "hold One LeftTrigger\nwait 2\n"));
+            Assert.Contains("sound medals_gameplay", Play.Then(game, "hold One LeftTrigger\nwait 2\n"));
 
             Until(game, () => game.GameState == State.WaveOver);
-            string screen = Play.LastScreen(Then(game, "wait 90\nscreen\n"));
+            string screen = Play.LastScreen(Play.Then(game, "wait 90\nscreen\n"));
             Assert.Contains("quad Art/Menu/wave_complete", screen);
             Assert.Contains("quad Art/medals/shatter_silver", screen);
             Assert.Equal(0, Play.Field<SpriteObject[]>(game, "_playerCusors")[4].Color.A);
@@ -168,8 +146,8 @@ namespace ShatterGame.Tests
         {
             ShatterGame game = ThroughPortal();
             Assert.Equal(State.UpSell, game.GameState);
-            Assert.Contains("quad Art/Menu/upsell", Play.LastScreen(Then(game, "wait 30\nscreen\n")));
-            Then(game, "press One B\nwait 30\n");
+            Assert.Contains("quad Art/Menu/upsell", Play.LastScreen(Play.Then(game, "wait 30\nscreen\n")));
+            Play.Then(game, "press One B\nwait 30\n");
             Assert.Equal(State.AttractModeMenu, game.GameState);
 
             Guide.SimulateTrialMode = false;
@@ -178,7 +156,7 @@ namespace ShatterGame.Tests
                 game = ThroughPortal();
                 Assert.Equal(State.PlayGame, game.GameState);
                 Assert.Equal(6, Play.Field<int>(game, "WaveNumber"));
-                Assert.Contains("\navatar ", Play.LastScreen(Then(game, "wait 30\nscreen\n")));
+                Assert.Contains("\navatar ", Play.LastScreen(Play.Then(game, "wait 30\nscreen\n")));
             }
             finally
             {
