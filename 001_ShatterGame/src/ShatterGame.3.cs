@@ -613,8 +613,8 @@ namespace ShatterGame
 
 
 
-            // Only a multiplayer game shows the paused dialog. Unpausing restores PlayGame
-            // only from the Paused state.
+            // A game in play shows the paused dialog and goes to Paused. Unpausing restores
+            // PlayGame only from the Paused state.
             if (GameState == PlayState.PlayGame)
             {
                 PausedDialog pausedDialog = (PausedDialog)GameObjects["PausedDialog"];
