@@ -109,9 +109,9 @@ namespace ShatterGame
         }
 
         /// <summary>
-        /// Queues a fade out and back in over 6 seconds, then calls itself again, so it loops until
-        /// the fire sprites' actions are killed. Each call queues on both sprites, so calling it
-        /// twice doubles the chain.
+        /// Queues a fade out and back in over 6 seconds, then calls itself again from the left
+        /// sprite only, so it loops until the fire sprites' actions are killed. Each call queues on
+        /// both sprites, so calling it twice doubles the chain.
         /// </summary>
         public void FlickerFire()
         {
@@ -123,7 +123,6 @@ namespace ShatterGame
             fireRight.RunAction(ColorTo.Create(Color.White, TimeSpan.FromSeconds(3)));
 
             fireLeft.RunAction(CallBackAction.Create(FlickerFire));
-            fireRight.RunAction(CallBackAction.Create(FlickerFire));
         }
 
         protected override void OnTick(TimeSpan dt)

@@ -70,7 +70,7 @@ namespace ShatterGame
             }
             else
             {
-                _progressBar.Visible = true;
+                _progressBar.Visible = Visible;
                 _progressBar.Scale = new Vector3(_currentPercent, 1, 1);
             }
 

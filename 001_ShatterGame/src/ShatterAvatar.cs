@@ -250,7 +250,8 @@ namespace ShatterGame
                 {
                     // At full deflection: 1.0 × 16.67 ms × 0.45 ≈ 7.5 units per 60 Hz frame, or
                     // 450 units per second.
-                    Position += new Vector3((xms * (float)dt.TotalMilliseconds) * .45f, 0, 0);
+                    if (Controllable)
+                        Position += new Vector3((xms * (float)dt.TotalMilliseconds) * .45f, 0, 0);
 
                     ((ShatterGame)XnaGame.XnaGame.GameContext).CapAvatarPosition(this);
                     _runTime += dt;

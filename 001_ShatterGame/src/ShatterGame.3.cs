@@ -185,13 +185,13 @@ namespace ShatterGame
             }
 
             GameState = PlayState.AttractMode;
+            GameObjects["ScalingText"].RunAction(ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(0.5)));
+            GameObjects["PressStart"].RunAction(ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(0.5)));
             // Any running fades are killed, and the colour is forced to transparent, before the
             // new 0.2 second fade-in is queued. Without this, the earlier 0.5 second fade-out
             // queued just above would play first and delay the text.
             GameObjects["PressStart"].KillAllActions();
             GameObjects["ScalingText"].KillAllActions();
-            GameObjects["ScalingText"].RunAction(ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(0.5)));
-            GameObjects["PressStart"].RunAction(ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(0.5)));
 
 
 
@@ -661,7 +661,7 @@ namespace ShatterGame
 
             Sound.ResumeAllSounds();
 
-            base.GameWasPaused();
+            base.GameWasUnPaused();
         }
         #endregion
 

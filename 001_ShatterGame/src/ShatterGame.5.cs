@@ -446,7 +446,7 @@ namespace ShatterGame
 
             int firePower = BulletsPossible;
 
-            if (RapidFireRemaining.Seconds >= 0)
+            if (RapidFireRemaining > TimeSpan.Zero)
             {
                 ReloadTimer[index] = TimeSpan.Zero;
                 firePower = (int)(BulletsPossible*1.5f);
@@ -488,10 +488,8 @@ namespace ShatterGame
                         b.Visible = true;
                         b.Scale = new Vector3(0.5f, 0.5f, 1f);
                         b.Color = Color.White;
-                        // Here the test is Seconds > 0, stricter than the >= 0 used above, so a
-                        // shot fired during the last fraction of a second still gets the rapid
-                        // fire count but keeps the normal white, larger look.
-                        if (RapidFireRemaining.Seconds > 0)
+                        // Bullets fired while rapid fire lasts are smaller and orange-red.
+                        if (RapidFireRemaining > TimeSpan.Zero)
                         {
                             b.Color = Color.OrangeRed;
                             b.Scale = new Vector3(0.4f, 0.4f, 1f);

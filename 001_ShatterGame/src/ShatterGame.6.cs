@@ -567,7 +567,7 @@ namespace ShatterGame
                                 // is it close to the player?
                                 Vector3 ammoPosition = ammo.Position;
 
-                                if (MagnetTimeRemaining.Seconds > 0)
+                                if (MagnetTimeRemaining > TimeSpan.Zero)
                                 {
                                     // The magnet moves ammo a dt fraction of the remaining gap
                                     // toward the player each frame. At 60 fps that is 1/60 of the

@@ -305,12 +305,8 @@ namespace ShatterGame
             // Load Camera
             RenderManager.Camera = new Camera(Camera.CameraStyle.Orthographic);
 
-            // Load GameAudioEngine
-            GameAudioEngine = new AudioEngine(@"Content/ShatterGame.xgs");
-
-            // This cue is looked up through Sound.SoundBank, which still holds the bank created
-            // against the first engine; the engine replaced just above is not the one that bank
-            // belongs to.
+            // This cue is looked up through Sound.SoundBank, the bank created against
+            // GameAudioEngine at the start of LoadContent.
             PortalCloseSound = new Sound("portal_close");
             // This must be the last step because it switches the game into the press-start screen,
             // which uses the textures, sounds and HUD items prepared above.

@@ -87,8 +87,8 @@ namespace ShatterGame
             mistBackLeft.Position = new Vector3(0, -425, -4);
             mistBackRight.Position = new Vector3(1920, -350, -4);
 
-            // These faded alphas are overwritten on the next tick, when OnTick copies this
-            // object's colour to every layer.
+            // These faded alphas hold for the back mist: OnTick keeps it at 100/255 of this
+            // object's alpha.
             mistBackLeft.Color = new Color(255, 255, 255, 100);
             mistBackRight.Color = new Color(255, 255, 255, 100);
 
@@ -103,8 +103,8 @@ namespace ShatterGame
             _lastPosition = new Vector3(-1, -1, -1);
         }
         /// <summary>
-        /// Each tick copies this object's colour to all layers, then shifts the moving layers by
-        /// how far the parent moved since the last tick.
+        /// Each tick copies this object's colour to all layers (the back mist keeps its fade), then
+        /// shifts the moving layers by how far the parent moved since the last tick.
         /// </summary>
         protected override void OnTick(TimeSpan dt)
         {
@@ -121,8 +121,8 @@ namespace ShatterGame
             mistLeft.Color = this.Color;
             mistRight.Color = this.Color;
             
-            mistBackLeft.Color = this.Color;
-            mistBackRight.Color = this.Color;
+            mistBackLeft.Color = new Color(this.Color.R, this.Color.G, this.Color.B, (byte)(this.Color.A * 100 / 255));
+            mistBackRight.Color = mistBackLeft.Color;
 
             //CITY2
             city2Left.Color = this.Color;

@@ -269,6 +269,7 @@ namespace ShatterGame
 										playsound = true;
 									}
 									currentEnemyBullet.Visible = false;
+									break;
 								}
 							}
 						}
@@ -381,6 +382,7 @@ namespace ShatterGame
 										breakCue.Play();
 									}
 								}								
+								break;
 							}
 						}
 					}
@@ -438,7 +440,7 @@ namespace ShatterGame
 				else
 				{
 					NextLevelTimer -= gameTime.ElapsedGameTime;
-					if (NextLevelTimer.Seconds <= 0 &&
+					if (NextLevelTimer <= TimeSpan.Zero &&
 						(GameObjects["WaveComplete"] as Dialogs.WaveComplete).Enabled)
 					{
 						(GameObjects["WaveComplete"] as Dialogs.WaveComplete).PopOut();
@@ -490,9 +492,6 @@ namespace ShatterGame
 				#endregion
 				#region Update cursors
 				UpdateCursors(gameTime.ElapsedGameTime);
-				#endregion
-				#region Update timers
-				UpdateTimers(gameTime.ElapsedGameTime);
 				#endregion
 				#region Update Bullet
 				UpdateBullets(gameTime.ElapsedGameTime);

@@ -112,6 +112,14 @@ namespace ShatterGame.Tests
             Assert.Contains("menu_selector", screens[2]);
             Assert.Equal(3, Play.Count(output, "sound select"));
             Assert.Equal(ShatterGame.PlayState.AttractModeMenu, game.GameState);
+
+            // The panel takes input once grown, and a close undone at once does not remove it.
+            InstructionsDialog dialog = (InstructionsDialog)game.GameObjects["Instructions"];
+            Assert.True(dialog.Enabled);
+            dialog.PopOut();
+            dialog.PopIn(Play.Field<XnaGame.Renderables.GameObject>(game, "SceneRoot"));
+            Play.Then(game, "wait 60\n");
+            Assert.NotNull(dialog.Parent);
         }
 
         [Fact]

@@ -129,6 +129,24 @@ namespace ShatterGame.Tests
             Assert.Equal(ShatterGame.Scape.Doom, game.CurrentScape);
         }
 
+        [Fact]
+        public void RapidFireSkipsTheReloadForItsFiveSecondsOnly()
+        {
+            ShatterGame game = Playing();
+            PowerUp power = game.FindUsable(Play.Field<List<PowerUp>>(game, "_firePower"));
+            power.Visible = true;
+            power.Position = Avatar(game).Position;
+            AddToScene(game, power);
+            Play.Then(game, "hold One LeftTrigger\nwait 62\n");
+            Assert.InRange(ShatterGame.RapidFireRemaining.TotalSeconds, 3.9, 4.1);
+            const string TwoShots = "press One RightTrigger\npress One RightTrigger\n";
+            Assert.Equal(2, Play.Count(Play.Then(game, TwoShots), "sound shot"));
+
+            // A quarter of a second after it ran out, the reload holds again.
+            Play.Then(game, "wait 250\n");
+            Assert.Equal(1, Play.Count(Play.Then(game, TwoShots), "sound shot"));
+        }
+
         /// <summary>Plays out the fifth wave, with no enemies left in it, up to the portal's end.</summary>
         static ShatterGame ThroughPortal()
         {

@@ -46,7 +46,7 @@ namespace ShatterGame.Tests
             // Duck under the enemies' path and fire up at it, then stand up until health is gone.
             StringBuilder session = new StringBuilder(Play.ToMenu + "press One A\nstick One Right 0 1\nwait 18\nstick One Right 0 0\n"
                 + "stick One Left 1 0\nwait 90\nstick One Left 0 0\nhold One LeftTrigger\n");
-            for (int i = 0; i < 150; i++) session.Append("press One RightTrigger\nwait 29\n");
+            for (int i = 0; i < 300; i++) session.Append("press One RightTrigger\nwait 29\n");
             session.Append("release One LeftTrigger\nwait 3000\npress One A\nwait 60\n");
             string folder = Path.Combine(Path.GetTempPath(), "shatter-t2-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);

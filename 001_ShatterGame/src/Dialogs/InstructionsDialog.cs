@@ -58,6 +58,9 @@ namespace ShatterGame.Dialogs
             RemoveFromParent();
             ob.AddChild(this);
 
+            // Clearing queued actions stops a pending KillAction from an earlier PopOut from
+            // removing the panel once it has been shown again.
+            KillAllActions();
             Enabled = false;
             Scale = new Vector3(.001f, .001f, 1);
             Visible = true;
@@ -66,6 +69,8 @@ namespace ShatterGame.Dialogs
             RunAction(IntervalAction.Create(TimeSpan.FromSeconds(.3)));
             RunAction(ScaleTo.Create(new Vector3(1.06f, 1.06f, 1f), TimeSpan.FromSeconds(.2)));
             RunAction(ScaleTo.Create(new Vector3(1, 1, 1), TimeSpan.FromSeconds(.1)));
+            // Input is enabled once the panel has grown to full size.
+            RunAction(CallBackAction.Create(delegate { Enabled = true; }));
         }
 
         public void PopOut()

@@ -123,6 +123,8 @@ namespace ShatterGame.Dialogs
             // This is detached first so a repeat call does not add the dialog twice.
             RemoveFromParent();             
             ob.AddChild(this);            
+            // Clearing queued actions stops the shrink and removal of an earlier PopOut.
+            KillAllActions();
             Enabled = false;                                                                                              
             // There is no animation here; resetting Scale undoes any shrink left by an earlier
             // PopOut.

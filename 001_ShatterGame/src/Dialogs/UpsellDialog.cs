@@ -75,6 +75,8 @@ namespace ShatterGame.Dialogs
             // Detaches from any current parent first, so the dialog is attached only under the
             // given object.
             this.RemoveFromParent(); ob.AddChild(this);
+            // Clears a pending removal from an earlier PopOut, so it cannot detach the dialog.
+            KillAllActions();
             Enabled = false;
             // Starts at near-zero scale so it appears to grow from a point; depth (z) stays at 1.
             Scale = new Vector3(0.001f, 0.001f, 1);
