@@ -50,7 +50,7 @@ namespace ShatterGame.Tests
             // The dead actions are handed out again: halfway through they are halfway there.
             obj.Rotation = Quaternion.Identity;
             obj.RunAction(MultiAction.Create(ScaleTo.Create(new Vector3(4, 3, 2), TimeSpan.FromSeconds(.5)),
-                RotateBy.Create(MathHelper.Pi, TimeSpan.FromSeconds(.5))));
+                RotateBy.Create(MathHelper.Pi, TimeSpan.FromSeconds(.5)), ColorTo.Create(Color.White, TimeSpan.Zero)));
             obj.RunAction(KillAction.Create());
             Tick(root, 17);
             Assert.Equal(3f, obj.Scale.X, 2);
@@ -58,6 +58,7 @@ namespace ShatterGame.Tests
             Assert.Equal(new Vector3(4, 3, 2), obj.Scale);
             Vector3 up = Vector3.Transform(Vector3.Up, Matrix.CreateFromQuaternion(obj.Rotation));
             Assert.Equal(1f, up.X, 3);
+            Assert.Equal(Color.White, obj.Color);
             Assert.Null(obj.Parent);
             Assert.Empty(root.Children);
         }
@@ -141,6 +142,7 @@ namespace ShatterGame.Tests
             parent.AddChild(child);
             child.Position = new Vector3(64, 0, 0);
             Assert.Equal(new Vector3(128, 0, 0), parent.WorldBoundingBox.Max);
+            Assert.Equal(new Vector3(128, 0, 0), parent.LocalBoundingBox.Max);
             parent.Position = new Vector3(100, -100, 0);
             parent.Scale = new Vector3(2, 2, 1);
             BoundingBox box = parent.WorldBoundingBox;
@@ -148,6 +150,25 @@ namespace ShatterGame.Tests
             Assert.Equal(new Vector3(356, -100, 0), box.Max);
             child.Visible = false;
             Assert.Equal(new Vector3(228, -100, 0), parent.WorldBoundingBox.Max);
+            Assert.Equal(new Rectangle(100, -228, 128, 128), parent.ScreenBoundingBox);
+
+            // Mirrored, the box still runs from its least to its greatest corner.
+            parent.Scale = new Vector3(-2, 2, 1);
+            box = parent.WorldBoundingBox;
+            Assert.Equal(new Vector3(-28, -228, 0), box.Min);
+            Assert.Equal(new Vector3(100, -100, 0), box.Max);
+        }
+
+        [Fact]
+        public void EachSceneLayerDrawsOnlyItsOwnObjects()
+        {
+            ShatterGame game;
+            Play.Run("", out game);
+            GameObject back = new GameObject();
+            back.Position = new Vector3(0, 0, -10);
+            Framework.RenderManager.AddScene(back);
+            string screen = Play.LastScreen(Play.Then(game, "wait 1\nscreen\n"));
+            Assert.Equal(1, Play.Count(screen, "quad Art/Menu/shatter_logo 559,20"));
         }
     }
 }

@@ -36,7 +36,7 @@ namespace XnaGame.Actions
                 // something sets Completed or kills the action.
                 if(_loopable)
                 {
-                    return false;
+                    return base.Completed;
                 }
 
                 if(_builtInAnimation != null)
@@ -116,6 +116,7 @@ namespace XnaGame.Actions
 
         protected AvatarAnimAction(AvatarAnimation anim, AvatarBone boneFilter, bool loop) : base()
         {
+            _completed = false;
             _loopable = loop;
             _boneFilter = boneFilter;
             _builtInAnimation = anim;
@@ -124,6 +125,7 @@ namespace XnaGame.Actions
 
         protected AvatarAnimAction(CustomAvatarAnimationData data, AvatarBone boneFilter, bool loop) : base()
         {
+            _completed = false;
             _loopable = loop;
             _boneFilter = boneFilter;
             _customAnimation = new CustomAvatarAnimation(data);

@@ -125,9 +125,9 @@ namespace XnaGame.Actions
             for (int i = 0; i < _actions.Count; ++i)
             {
                 GameAction action = _actions[i];
-                // Children that already finished were stopped in Update, so only unfinished ones
-                // are stopped here, to avoid stopping twice.
-                if(!action.Completed)
+                // Children stopped in Update are dead already, so only the others (unfinished ones,
+                // and ones complete from Start) are stopped here, to avoid stopping twice.
+                if(!action.Dead)
                     action.Stop(obj);
             }
 

@@ -145,21 +145,24 @@ namespace XnaGame.Engine
         }
 
         /// <summary>
-        /// Opens an available link and waits for gamers to join.
+        /// Opens an available link and waits for gamers to join. False, with errorMessage set,
+        /// when the session cannot be created.
         /// </summary>
-        public void CreateSession()
+        public bool CreateSession()
         {
             try
             {
-                // Creating a new session overwrites any earlier one without disposing it. On
-                // failure only errorMessage is set, and there is no return value to signal it.
+                // Creating a new session overwrites any earlier one without disposing it.
                 networkSession = NetworkSession.Create(NetworkSessionType.PlayerMatch, maxLocalGamers, maxGamers);
 
                 HookSessionEvents();
+
+                return true;
             }
             catch (Exception e)
             {
                 errorMessage = e.Message;
+                return false;
             }
         }
 

@@ -149,8 +149,8 @@ namespace XnaGame.Engine
         #endregion
 
         /// <summary>
-        /// Sorts by world-space Z (M43), farthest first. Equal values return 1 instead of 0, so the
-        /// order of ties is not stable between frames.
+        /// Sorts by world-space Z (M43), farthest first. Equal values return 0; the sort is not
+        /// stable, so the order of ties may still change between frames.
         /// </summary>
         public static int ZCompare(GameObject a, GameObject b)
         {
@@ -158,7 +158,7 @@ namespace XnaGame.Engine
             float b_Z = b.LocalToWorld.M43;
 
             if (a_Z == b_Z)
-                return 1;
+                return 0;
 
             if (a_Z > b_Z)
                 return -1;
@@ -182,7 +182,6 @@ namespace XnaGame.Engine
         public void RenderScenes()
         {
             PrepareBackBuffer();
-            _renderObjects.Clear();
 
             _sceneLayers.Sort(ZCompare);
 
@@ -192,6 +191,7 @@ namespace XnaGame.Engine
                 // Get objects within this layer of the scene
                 GameObject layer = _sceneLayers[zLayer];
                 _currentScene = layer;
+                _renderObjects.Clear();
 
                 // The layer fills the shared static list again on each pass, so the objects come
                 // from the current layer only.
@@ -204,8 +204,7 @@ namespace XnaGame.Engine
                     _renderObjects.Add(obj);
                 }
 
-                // Render objects are not cleared between layers. Each later layer sorts and draws
-                // every earlier layer's objects again along with its own.
+                // Each layer sorts and draws its own objects only.
                 _renderObjects.Sort(ZCompare);
 
                 // Objects are drawn from the end of the list back to the start.

@@ -7,14 +7,9 @@ namespace XnaGame.Geometry
     {
         public static BoundingBox TransformBoundingBox(BoundingBox bounding, Matrix transform)
         {
-            // Get transformed min and max.
-            Vector3 min = Vector3.Transform(bounding.Min, transform);
-            // Only the two corners are transformed. This is correct for translation and positive
-            // scale, but a rotation or a mirroring can give a box that is too small or has min
-            // greater than max.
-            Vector3 max = Vector3.Transform(bounding.Max, transform);
-
-            return new BoundingBox(min, max);
+            // All eight corners are transformed, so a rotation or a mirroring still gives a box
+            // that encloses the whole transformed box.
+            return BoundingBox.CreateFromPoints(bounding.GetCorners().Select(corner => Vector3.Transform(corner, transform)));
         }
     }
 }

@@ -316,9 +316,8 @@ namespace XnaGame.Renderables
                 Vector3 min = WorldBoundingBox.Min;
                 Vector3 max = WorldBoundingBox.Max;
 
-                // Coordinates are truncated to int. Height is min.Y minus max.Y, so it is zero or
-                // negative for any box with height.
-                return new Rectangle( (int) min.X, (int) min.Y, ((int)max.X -(int)min.X), ((int)min.Y -(int)max.Y));
+                // Coordinates are truncated to int.
+                return new Rectangle( (int) min.X, (int) min.Y, ((int)max.X -(int)min.X), ((int)max.Y -(int)min.Y));
             }
         }
 
@@ -345,7 +344,7 @@ namespace XnaGame.Renderables
                     GameObject obj = Children[i];
                     if (obj.Visible)
                     {
-                        BoundingBox bounds = obj.GetBoundingBox();
+                        BoundingBox bounds = GeometryUtils.TransformBoundingBox(obj.GetBoundingBox(), obj.LocalToParent);
                         childrenBounds = BoundingBox.CreateMerged(childrenBounds, bounds);
                     }
                 }

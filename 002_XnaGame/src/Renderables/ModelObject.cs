@@ -81,12 +81,16 @@ namespace XnaGame.Renderables
 
                 for (int i = 0; i < mesh.MeshParts.Count; ++i)
                 {
+                    ModelMeshPart part = mesh.MeshParts[i];
+                    int stride = part.VertexStride / sizeof(float);
+                    int first = part.StreamOffset / sizeof(float) + part.BaseVertex * stride;
 
-                    // Walks the whole shared buffer once for each mesh part, using that part's
+                    // Walks only this part's vertices in the shared buffer, using that part's
                     // stride. For example, a 32-byte stride moves 8 floats per vertex.
-                    for (int v = 0; v < mesh.VertexBuffer.SizeInBytes / sizeof(float); v += (int)(mesh.MeshParts[i].VertexStride / sizeof(float)))
+                    for (int v = first; v < first + part.NumVertices * stride; v += stride)
                     {
-                        Vector3 pos = new Vector3(vertices[v + 0], vertices[v + 1], vertices[v + 2]);
+                        // Placed by the mesh's bone, as Draw places it.
+                        Vector3 pos = Vector3.Transform(new Vector3(vertices[v + 0], vertices[v + 1], vertices[v + 2]), _boneTransforms[mesh.ParentBone.Index]);
 
                         if (pos.X < min.X)
                             min.X = pos.X;

@@ -78,9 +78,10 @@ namespace XnaGame.Renderables
             this._texture = txt2d;
             this._indexes = new int[6];
             this.Vertices = new VertexPositionColorTexture[4];
-            // Needs the graphics device to exist before any sprite is created. The declaration is
-            // static, so each new sprite replaces the one every sprite draws with.
-            _vertDeclaration = new VertexDeclaration(XnaGame.RenderManager.GraphicsDevice, VertexPositionColorTexture.VertexElements);
+            // Needs the graphics device to exist before the first sprite is created. The
+            // declaration is static: made once, every sprite draws with it.
+            if (_vertDeclaration == null)
+                _vertDeclaration = new VertexDeclaration(XnaGame.RenderManager.GraphicsDevice, VertexPositionColorTexture.VertexElements);
             this._renderStyle = Camera.CameraStyle.Orthographic;
             FillVertices();
         }
@@ -158,8 +159,8 @@ namespace XnaGame.Renderables
         {
             if (_name == null)
             {
-                // Chosen only by whether a name is set, not by whether a texture exists.
-                return "No Texture";
+                // An unnamed sprite is reported by its texture's name.
+                return _texture == null ? "No Texture" : _texture.Name;
             }
             else
             {

@@ -14,7 +14,7 @@ namespace XnaGame.Renderables
     public class TextSprite : SpriteObject
     {
         private SpriteFont _font;
-        private string _text;
+        private string _text = "";
 
         public string Text
         {

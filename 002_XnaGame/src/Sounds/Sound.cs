@@ -80,7 +80,7 @@ namespace XnaGame.Sounds
         {
             // On the first Play the sound registers itself. After that, every Play fetches a new
             // cue; a cue that is still playing is stopped immediately first, so the sound restarts
-            // instead of overlapping.
+            // instead of overlapping, and the old cue is disposed.
             if (!CurrentSounds.Contains(this))
             {
                 CurrentSounds.Add(this);
@@ -92,10 +92,12 @@ namespace XnaGame.Sounds
             if (_cue.IsPlaying)
             {
                 _cue.Stop(AudioStopOptions.Immediate);
+                _cue.Dispose();
                 _cue = SoundBank.GetCue(_cuename);
                 _cue.Play();
                 return;
             }
+            _cue.Dispose();
             _cue = SoundBank.GetCue(_cuename);
             _cue.Play();
         }
@@ -109,8 +111,11 @@ namespace XnaGame.Sounds
         {
             get
             {
-                // This throws before the first Play, when no cue exists yet. SafeToResume and
-                // SafeToPause below have the same rule.
+                // Before the first Play no cue exists yet, and nothing has finished. SafeToResume
+                // and SafeToPause below are read only for sounds that have played.
+                if (_cue == null)
+                    return false;
+
                 return _cue.IsStopped;
             }
         }

@@ -42,7 +42,7 @@ namespace Microsoft.Xna.Framework.Audio
     }
 
     /// <summary>A cue plays from Play until stopped (no lengths are known); a paused cue is still playing.</summary>
-    public sealed class Cue
+    public sealed class Cue : IDisposable
     {
         private readonly string name;
         private bool played, paused, stopped;
@@ -76,6 +76,12 @@ namespace Microsoft.Xna.Framework.Audio
         {
             stopped = true;
             paused = false;
+        }
+
+        // A disposed cue is stopped for good.
+        public void Dispose()
+        {
+            Stop(AudioStopOptions.Immediate);
         }
     }
 

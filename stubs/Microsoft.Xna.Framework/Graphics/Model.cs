@@ -32,7 +32,7 @@ namespace Microsoft.Xna.Framework.Graphics
             Name = name;
             ParentBone = new ModelBone(boneIndex);
             Effects = new ModelEffectCollection(new Effect[] { new BasicEffect(null, null) });
-            MeshParts = new ModelMeshPartCollection(new[] { new ModelMeshPart() });
+            MeshParts = new ModelMeshPartCollection(new[] { new ModelMeshPart(positions.Length / 3) });
             VertexBuffer = new VertexBuffer(MemoryMarshal.AsBytes<float>(positions).ToArray());
         }
 
@@ -52,10 +52,13 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public sealed class ModelMeshPart
     {
-        internal ModelMeshPart() { }
+        internal ModelMeshPart(int numVertices) { NumVertices = numVertices; }
 
-        // A vertex is its position only: three floats.
+        // A vertex is its position only: three floats. The part is the whole buffer.
         public int VertexStride { get { return 3 * sizeof(float); } }
+        public int StreamOffset { get { return 0; } }
+        public int BaseVertex { get { return 0; } }
+        public int NumVertices { get; }
     }
 
     public sealed class ModelBone
