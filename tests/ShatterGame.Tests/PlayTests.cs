@@ -44,6 +44,15 @@ namespace ShatterGame.Tests
             Play.Field<GameObject>(game, "SceneRoot").AddChild(o);
         }
 
+        /// <summary>A rapid-fire power-up lands on the avatar.</summary>
+        static void DropRapidFire(ShatterGame game)
+        {
+            PowerUp power = game.FindUsable(Play.Field<List<PowerUp>>(game, "_firePower"));
+            power.Visible = true;
+            power.Position = Avatar(game).Position;
+            AddToScene(game, power);
+        }
+
         [Fact]
         public void SinglePlayerMovesAimsFiresShattersCollectsAndSwapsSticks()
         {
@@ -110,11 +119,8 @@ namespace ShatterGame.Tests
         public void FinishedWaveShowsSummaryWithMedalsThenNextWave()
         {
             ShatterGame game = Playing();
-            // A rapid-fire power-up lands on the avatar; picked up, it earns a medal.
-            PowerUp power = game.FindUsable(Play.Field<List<PowerUp>>(game, "_firePower"));
-            power.Visible = true;
-            power.Position = Avatar(game).Position;
-            AddToScene(game, power);
+            // Picked up, a rapid-fire power-up earns a medal.
+            DropRapidFire(game);
             Assert.Contains("sound medals_gameplay", Play.Then(game, "hold One LeftTrigger\nwait 2\n"));
 
             Until(game, () => game.GameState == State.WaveOver);
@@ -133,10 +139,7 @@ namespace ShatterGame.Tests
         public void RapidFireSkipsTheReloadForItsFiveSecondsOnly()
         {
             ShatterGame game = Playing();
-            PowerUp power = game.FindUsable(Play.Field<List<PowerUp>>(game, "_firePower"));
-            power.Visible = true;
-            power.Position = Avatar(game).Position;
-            AddToScene(game, power);
+            DropRapidFire(game);
             Play.Then(game, "hold One LeftTrigger\nwait 62\n");
             Assert.InRange(ShatterGame.RapidFireRemaining.TotalSeconds, 3.9, 4.1);
             const string TwoShots = "press One RightTrigger\npress One RightTrigger\n";
