@@ -16,7 +16,7 @@ namespace XnaGame.Actions
         private Color _startPosition;
 
         protected static Type _colorType = null;
-        public new static ColorTo Create(Color destination, TimeSpan timetoTake)
+        public static ColorTo Create(Color destination, TimeSpan timetoTake)
         {
             if (_colorType == null)
             {

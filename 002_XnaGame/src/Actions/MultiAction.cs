@@ -30,28 +30,28 @@ namespace XnaGame.Actions
 
             for (int i = 0; i < SystemActions[_multiType].Count; i++)
             {
-                MultiAction rb = (MultiAction)SystemActions[_multiType][i];
-                if (rb.Dead)
+                MultiAction action = (MultiAction)SystemActions[_multiType][i];
+                if (action.Dead)
                 {
                     // Pooled reuse takes the caller's new children and revives them, because a
                     // dead MultiAction marked its old children dead.
-                    rb._actions.Clear();
+                    action._actions.Clear();
                     for (int j = 0; j < actions.Length; j++)
                     {
-                        rb._actions.Add(actions[j]);
+                        action._actions.Add(actions[j]);
                         actions[j].Dead = false;
                     }
-                    rb._dead = false;
-                    rb._completed = false;
-                    rb._started = false;
-                    return rb;
+                    action._dead = false;
+                    action._completed = false;
+                    action._started = false;
+                    return action;
                 }
             }
 
-            MultiAction nrb = new MultiAction(actions);
-            SystemActions[_multiType].Add(nrb);
+            MultiAction newAction = new MultiAction(actions);
+            SystemActions[_multiType].Add(newAction);
 
-            return nrb;
+            return newAction;
         }
 
         public override bool Completed

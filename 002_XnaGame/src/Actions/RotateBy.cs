@@ -97,22 +97,22 @@ namespace XnaGame.Actions
 
             for (int i = 0; i < SystemActions[_killType].Count; i++)
             {
-                KillAction rb = (KillAction)SystemActions[_killType][i];
-                if (rb.Dead)
+                KillAction action = (KillAction)SystemActions[_killType][i];
+                if (action.Dead)
                 {
-                    rb._dead = false;
+                    action._dead = false;
                     // Reused instances are marked as already completed, so the owner stops them at
                     // once without any Update.
-                    rb._completed = true;
-                    rb._started = false;
-                    return rb;
+                    action._completed = true;
+                    action._started = false;
+                    return action;
                 }
             }
 
-            KillAction na = new KillAction();
-            SystemActions[_killType].Add(na);
+            KillAction newAction = new KillAction();
+            SystemActions[_killType].Add(newAction);
 
-            return na;
+            return newAction;
         }
 
         KillAction()

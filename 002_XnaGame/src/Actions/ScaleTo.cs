@@ -18,7 +18,7 @@ namespace XnaGame.Actions
         private Vector3 _diff;
 
         protected static Type _scaleType = null;
-        public new static ScaleTo Create(Vector3 endscale, TimeSpan timetoTake)
+        public static ScaleTo Create(Vector3 endscale, TimeSpan timetoTake)
         {
             if (_scaleType == null)
             {

@@ -15,7 +15,7 @@ namespace XnaGame.Actions
         private Sound _sound;
 
         protected static Type _soundType = null;
-        public new static SoundAction Create(Sound sound)
+        public static SoundAction Create(Sound sound)
         {
             if (_soundType == null)
             {

@@ -14,7 +14,7 @@ namespace XnaGame.Actions
         private bool _visible;
 
         protected static Type _visibleType = null;
-        public new static VisibleAction Create( bool visible )
+        public static VisibleAction Create( bool visible )
         {
             if (_visibleType == null)
             {

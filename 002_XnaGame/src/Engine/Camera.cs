@@ -34,7 +34,7 @@ namespace XnaGame.Engine
             else
             {
                 // Reads the aspect ratio from the graphics device, which must exist already.
-                ProjectionMatrix = Matrix.CreatePerspectiveFieldOfView( ( float) MathHelper.PiOver4, XnaGame.RenderManager.GraphicsDevice.Viewport.AspectRatio, 1f, 10000 );
+                ProjectionMatrix = Matrix.CreatePerspectiveFieldOfView( MathHelper.PiOver4, XnaGame.RenderManager.GraphicsDevice.Viewport.AspectRatio, 1f, 10000 );
             }
         }
 
