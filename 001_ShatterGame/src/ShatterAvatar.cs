@@ -253,7 +253,7 @@ namespace ShatterGame
                     if (Controllable)
                         Position += new Vector3((xms * (float)dt.TotalMilliseconds) * .45f, 0, 0);
 
-                    ((ShatterGame)XnaGame.XnaGame.GameContext).CapAvatarPosition(this);
+                    _gameContext.CapAvatarPosition(this);
                     _runTime += dt;
 
                     if (Math.Abs(xms) <= 0.01f)

@@ -103,7 +103,6 @@ namespace ShatterGame
 		public void EnemyFire(Enemy enemy)
 		{ int BulletsToSpawnCount = enemy.BulletsToSpawn;
 		Vector3 closestPlayerPos = new Vector3(0, 0, 0);
-        int chooseSolo = (int)ChosenPlayer;
 		if (IsMultiplayerGame)
 		{
 			for (int i = 0; i < _shatterAvatars.Length; i++)
@@ -119,7 +118,7 @@ namespace ShatterGame
 		}
 		else
 		{
-			closestPlayerPos = _shatterAvatars[chooseSolo].Position;
+			closestPlayerPos = _shatterAvatars[(int)ChosenPlayer].Position;
 		}
 		bool playsound = false;
 		
@@ -127,16 +126,8 @@ namespace ShatterGame
 				{ //choose enemy bullet that is not visible
 					if (!_enemyBullets[i].Visible && BulletsToSpawnCount > 0)
 					{
-						float randDirX0 = closestPlayerPos.X;
-						float randDirY0 = enemy.Position.X;
-						float randDirX1 = XnaGame.XnaGame.Random.Next(-50, 50);
-						float randDirX2 = randDirX0 + randDirX1;
-						float randDirY1 = closestPlayerPos.Y;
-						float randDirY2 = enemy.Position.Y;
-
-						float randDirX = randDirX2;
-						float randDirY = randDirY1;
-						Vector3 velocityWeight = new Vector3(randDirX - randDirY0, randDirY - randDirY2, 0);
+						float randDirX = closestPlayerPos.X + XnaGame.XnaGame.Random.Next(-50, 50);
+						Vector3 velocityWeight = new Vector3(randDirX - enemy.Position.X, closestPlayerPos.Y - enemy.Position.Y, 0);
 						velocityWeight.Normalize();
 						velocityWeight *= 300 + (100 * (float)XnaGame.XnaGame.Random.NextDouble());
 						
@@ -163,15 +154,14 @@ namespace ShatterGame
 					{
 						if (_shatterAvatars[i] != null)
 						{
-							Enemy currentEnemy = enemy;
 							Vector3 shaPosition = _shatterAvatars[i].Position;
 
-							if (currentEnemy.Visible
-								&& currentEnemy.Type != Enemy.EnemyType.D9
-								&& currentEnemy.Parent != null)
+							if (enemy.Visible
+								&& enemy.Type != Enemy.EnemyType.D9
+								&& enemy.Parent != null)
 							{
-								if (Math.Sqrt((shaPosition.Y - currentEnemy.Position.Y) * (shaPosition.Y - currentEnemy.Position.Y) +
-									(shaPosition.X - currentEnemy.Position.X) * (shaPosition.X - currentEnemy.Position.X)) <= 1900)
+								if (Math.Sqrt((shaPosition.Y - enemy.Position.Y) * (shaPosition.Y - enemy.Position.Y) +
+									(shaPosition.X - enemy.Position.X) * (shaPosition.X - enemy.Position.X)) <= 1900)
 								{
 									Cue fire = GameSoundBank.GetCue(GameSounds.enemy_fire.ToString());
 									fire.Play();
@@ -446,14 +436,14 @@ namespace ShatterGame
 						(GameObjects["WaveComplete"] as Dialogs.WaveComplete).PopOut();
 						if (WaveNumber % 5 == 0)
 						{
-							(GameObjects["WaveComplete"] as Dialogs.WaveComplete).
+							GameObjects["WaveComplete"].
 								RunAction(CallBackAction.Create(PortalToWorld));
 						}
 						else
 						{
 							NextWave();
 						}
-						(GameObjects["WaveComplete"] as Dialogs.WaveComplete).
+						GameObjects["WaveComplete"].
 							RunAction(KillAction.Create());
 					}
 				}

@@ -169,9 +169,9 @@ namespace ShatterGame
                     // SetUpForMenu rebuilds it, so no old transition keeps running on it.
                     if (sel == UpsellDialog.Selection.Back)
                     {
-                        ((MenuDialog)GameObjects["MainMenu"]).RemoveFromParent();
-                        ((MenuDialog)GameObjects["MainMenu"]).KillAllActions();
-                        ((UpsellDialog)GameObjects["Upsell"]).KillAllActions();
+                        GameObjects["MainMenu"].RemoveFromParent();
+                        GameObjects["MainMenu"].KillAllActions();
+                        GameObjects["Upsell"].KillAllActions();
                         SetUpForMenu();
                     }
                 }
@@ -180,7 +180,7 @@ namespace ShatterGame
                     InstructionsDialog.Selection sel = ((InstructionsDialog)GameObjects["Instructions"]).ButtonPushed(b);
                     if (sel == InstructionsDialog.Selection.Back)
                     {
-                        ((InstructionsDialog)GameObjects["Instructions"]).Visible = false;
+                        GameObjects["Instructions"].Visible = false;
                         ((MenuDialog)GameObjects["MainMenu"]).PopIn(SceneRoot);
                         GameState = PlayState.AttractModeMenu;
                     }
@@ -223,13 +223,13 @@ namespace ShatterGame
                                 if (g != null && _multiStates[(int)player] == MultiPlayerState.Ready)
                                 {
                                     _multiStates[(int)player] = MultiPlayerState.Joined;
-                                    ((SpriteObject)_multiReady[(int)player]).Visible = true;
-                                    ((SpriteObject)_multiCancel[(int)player]).Visible = false;
-                                    ((SpriteObject)_multiGlow[(int)player]).KillAllActions();
-                                    ((SpriteObject)_multiGlow[(int)player]).Visible = true;
-                                    ((SpriteObject)_multiGlow[(int)player]).Color = Color.White;
-                                    ((SpriteObject)_multiGlow[(int)player]).RunAction(XnaGame.Actions.ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(0.25)));
-                                    ((SpriteObject)_multiGlow[(int)player]).RunAction(XnaGame.Actions.VisibleAction.Create(false));
+                                    _multiReady[(int)player].Visible = true;
+                                    _multiCancel[(int)player].Visible = false;
+                                    _multiGlow[(int)player].KillAllActions();
+                                    _multiGlow[(int)player].Visible = true;
+                                    _multiGlow[(int)player].Color = Color.White;
+                                    _multiGlow[(int)player].RunAction(XnaGame.Actions.ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(0.25)));
+                                    _multiGlow[(int)player].RunAction(XnaGame.Actions.VisibleAction.Create(false));
                                 }
                                 else if (_multiStates[(int)player] == MultiPlayerState.Joined)
                                 {
@@ -251,18 +251,18 @@ namespace ShatterGame
                                     // A hidden glow is the guard against a double press. Once it
                                     // is shown, further A presses do nothing until B hides it
                                     // again.
-                                    if (!((SpriteObject)_multiGlow[(int)player]).Visible)
+                                    if (!_multiGlow[(int)player].Visible)
                                     {
-                                        ((SpriteObject)_multiGlow[(int)player]).Visible = true;
-                                        ((SpriteObject)_multiGlow[(int)player]).Color = Color.TransparentWhite;
-                                        ((SpriteObject)_multiGlow[(int)player]).RunAction(XnaGame.Actions.ColorTo.Create(Color.White, TimeSpan.FromSeconds(0.25)));
-                                        ((SpriteObject)_multiGlow[(int)player]).RunAction(XnaGame.Actions.CallBackAction.Create(StartMultiGame));
+                                        _multiGlow[(int)player].Visible = true;
+                                        _multiGlow[(int)player].Color = Color.TransparentWhite;
+                                        _multiGlow[(int)player].RunAction(XnaGame.Actions.ColorTo.Create(Color.White, TimeSpan.FromSeconds(0.25)));
+                                        _multiGlow[(int)player].RunAction(XnaGame.Actions.CallBackAction.Create(StartMultiGame));
                                         // The player is marked Ready at once, but StartMultiGame
                                         // is only queued on the glow, to run after its 0.25 s
                                         // fade-in.
                                         _multiStates[(int)player] = MultiPlayerState.Ready;
-                                        ((SpriteObject)_multiCancel[(int)player]).Visible = true;
-                                        ((SpriteObject)_multiReady[(int)player]).Visible = false;
+                                        _multiCancel[(int)player].Visible = true;
+                                        _multiReady[(int)player].Visible = false;
                                         Cue Select = XnaGame.XnaGame.GameSoundBank.GetCue("select");
                                         Select.Play();
                                     }
@@ -304,7 +304,7 @@ namespace ShatterGame
                             {
                                 ((MenuDialog)GameObjects["MainMenu"]).PopOut();
                                 ((UpsellDialog)GameObjects["Upsell"]).PopIn(SceneRoot);
-                                ((UpsellDialog)GameObjects["Upsell"]).Visible = true;
+                                GameObjects["Upsell"].Visible = true;
                                 GameState = PlayState.UpSell;
                             }
                             else
@@ -329,7 +329,7 @@ namespace ShatterGame
                         {
                             ((MenuDialog)GameObjects["MainMenu"]).PopOut();
                             ((InstructionsDialog)GameObjects["Instructions"]).PopIn(SceneRoot);
-                            ((InstructionsDialog)GameObjects["Instructions"]).Visible = true;
+                            GameObjects["Instructions"].Visible = true;
                             GameState = PlayState.Instructions;
                         }
                         else if (sel == MenuDialog.Selection.SinglePlayer)
@@ -355,7 +355,7 @@ namespace ShatterGame
             // type is in use, and callers must then skip the spawn.
             for (int i = 0; i < _ar.Count; i++)
             {
-                if (!((GameObject)_ar[i]).Visible)
+                if (!_ar[i].Visible)
                 {
                     return _ar[i];
                 }
@@ -375,18 +375,18 @@ namespace ShatterGame
 
             if (!IsMultiplayerGame)
             {
-                if (((GameObject)av).Position.X <= 20)
+                if (av.Position.X <= 20)
                 {
-                    ((GameObject)av).Position = new Vector3(20, ((GameObject)av).Position.Y, ((GameObject)av).Position.Z);
+                    av.Position = new Vector3(20, av.Position.Y, av.Position.Z);
                 }
 
-                if (((GameObject)av).Position.X > 3700)
+                if (av.Position.X > 3700)
                 {
-                    ((GameObject)av).Position = new Vector3(3700, ((GameObject)av).Position.Y, ((GameObject)av).Position.Z);
+                    av.Position = new Vector3(3700, av.Position.Y, av.Position.Z);
                 }
 
                 // In a single-player game the camera follows this avatar.
-                SetWorldPosition(((GameObject)av).Position.X);
+                SetWorldPosition(av.Position.X);
             }
             else
             {
@@ -402,7 +402,7 @@ namespace ShatterGame
                         {
                             left = _shatterAvatars[i];
                         }
-                        else if (((GameObject)_shatterAvatars[i]).Position.X < ((GameObject)left).Position.X)
+                        else if (_shatterAvatars[i].Position.X < left.Position.X)
                         {
                             left = _shatterAvatars[i];
                         }
@@ -411,32 +411,32 @@ namespace ShatterGame
                         {
                             right = _shatterAvatars[i];
                         }
-                        else if (((GameObject)_shatterAvatars[i]).Position.X > ((GameObject)right).Position.X)
+                        else if (_shatterAvatars[i].Position.X > right.Position.X)
                         {
                             right = _shatterAvatars[i];
                         }
                     }
                 }
 
-                if (((GameObject)av).Position.X <= 20)
+                if (av.Position.X <= 20)
                 {
-                    ((GameObject)av).Position = new Vector3(20, ((GameObject)av).Position.Y, ((GameObject)av).Position.Z);
+                    av.Position = new Vector3(20, av.Position.Y, av.Position.Z);
                 }
 
-                if (((GameObject)av).Position.X > 3700)
+                if (av.Position.X > 3700)
                 {
-                    ((GameObject)av).Position = new Vector3(3700, ((GameObject)av).Position.Y, ((GameObject)av).Position.Z);
+                    av.Position = new Vector3(3700, av.Position.Y, av.Position.Z);
                 }
 
                 // No avatar may be more than 1800 units from the group's far edge. For example,
                 // with the leftmost avatar at 500, no one can go past 2300.
-                if (((GameObject)av).Position.X > ((GameObject)left).Position.X + 1800)
+                if (av.Position.X > left.Position.X + 1800)
                 {
-                    ((GameObject)av).Position = new Vector3(((GameObject)left).Position.X + 1800, ((GameObject)av).Position.Y, ((GameObject)av).Position.Z);
+                    av.Position = new Vector3(left.Position.X + 1800, av.Position.Y, av.Position.Z);
                 }
-                if (((GameObject)av).Position.X < ((GameObject)right).Position.X - 1800)
+                if (av.Position.X < right.Position.X - 1800)
                 {
-                    ((GameObject)av).Position = new Vector3(((GameObject)right).Position.X - 1800, ((GameObject)av).Position.Y, ((GameObject)av).Position.Z);
+                    av.Position = new Vector3(right.Position.X - 1800, av.Position.Y, av.Position.Z);
                 }
 
                 // The multiplayer camera ignores the x argument and uses the average of the
@@ -462,7 +462,7 @@ namespace ShatterGame
                 {
                     if (_shatterAvatars[i] != null && _multiStates[i] == MultiPlayerState.Ready)
                     {
-                        average += ((GameObject)_shatterAvatars[i]).Position.X;
+                        average += _shatterAvatars[i].Position.X;
                         d++;
                     }
                 }
@@ -501,7 +501,7 @@ namespace ShatterGame
         {
             for (int i = 0; i < _enemies.Count; i++)
             {
-                if (!((GameObject)_enemies[i]).Visible && _enemies[i].Type == type)
+                if (!_enemies[i].Visible && _enemies[i].Type == type)
                 {
                     return _enemies[i];
                 }
@@ -519,7 +519,7 @@ namespace ShatterGame
             NextEnemyTime = TimeSpan.FromSeconds(TilNextEnemy);
 
             // Orange enemies drop in relative to the chosen player's avatar.
-            Vector3 p = ((GameObject)_shatterAvatars[(int)ChosenPlayer]).Position;
+            Vector3 p = _shatterAvatars[(int)ChosenPlayer].Position;
 
             if (EnemiesInWave > 0)
             {
@@ -599,7 +599,7 @@ namespace ShatterGame
                     }
 
                     if (IsMultiplayerGame)
-                        ((GameObject)e).Scale = new Vector3(0.38f, 0.38f, 1);
+                        e.Scale = new Vector3(0.38f, 0.38f, 1);
 
                     // The enemy is detached before it is added, so it is never parented twice and
                     // is always counted by ActiveEnemies.
@@ -679,10 +679,10 @@ namespace ShatterGame
 
             if (p != null)
             {
-                if (!((GameObject)p).Visible)
+                if (!p.Visible)
                 {
-                    ((GameObject)p).Position = position;
-                    ((GameObject)p).Scale = new Vector3(0.55f, 0.55f, 1);
+                    p.Position = position;
+                    p.Scale = new Vector3(0.55f, 0.55f, 1);
 
                     p.Velocity = new Vector3(
                         XnaGame.XnaGame.Random.Next(-200, 200),
@@ -692,10 +692,10 @@ namespace ShatterGame
                     // Lifetime is a whole number of seconds from 6 to 8.
                     p.LifeTime = TimeSpan.FromSeconds(XnaGame.XnaGame.Random.Next(6, 9));
 
-                    ((GameObject)p).Visible = true;
-                    ((GameObject)p).Color = Color.White;
-                    ((GameObject)p).KillAllActions();
-                    ((GameObject)p).RemoveFromParent();
+                    p.Visible = true;
+                    p.Color = Color.White;
+                    p.KillAllActions();
+                    p.RemoveFromParent();
                     SceneRoot.AddChild(p);
                 }
             }
@@ -744,13 +744,13 @@ namespace ShatterGame
 
                 // Loose ammo is thrown upward and toward the chosen player's X, for example ammo
                 // left of the player gets +0..200 in X.
-                Vector3 p = ((GameObject)_shatterAvatars[(int)ChosenPlayer]).Position;
+                Vector3 p = _shatterAvatars[(int)ChosenPlayer].Position;
                 for (int i = 0; i < _ammo.Count; i++)
                 {
                     Ammo a = _ammo[i];
-                    if (((GameObject)a).Visible && a.Physics)
+                    if (a.Visible && a.Physics)
                     {
-                        if (((GameObject)a).Position.X < p.X)
+                        if (a.Position.X < p.X)
                         {
                             a.Velocity += new Vector3(XnaGame.XnaGame.Random.Next(0, 200), XnaGame.XnaGame.Random.Next(200, 600), 0);
                         }
@@ -783,27 +783,27 @@ namespace ShatterGame
         {
             // A free ammo piece is one with no parent, not one that is hidden. The loop stops when
             // the count is reached or the pool runs out, so fewer may appear.
-            Vector3 p = ((GameObject)e).Position;
+            Vector3 p = e.Position;
             int ammospawned = 0;
             for (int i = 0; ammospawned < e.AmmoToSpawn && i < _ammo.Count; i++)
             {
                 Ammo a = _ammo[i];
-                if (((GameObject)a).Parent == null)
+                if (a.Parent == null)
                 {
-                    ((GameObject)a).Position = p;
-                    ((GameObject)a).Color = Color.White;
-                    ((GameObject)a).Scale = new Vector3(0.32f, 0.32f, 1.0f);
+                    a.Position = p;
+                    a.Color = Color.White;
+                    a.Scale = new Vector3(0.32f, 0.32f, 1.0f);
 
                     // This is the same launch as a power-up: up 200 to 349, sideways -200 to 199,
                     // lasting 6 to 8 s.
                     a.Velocity = new Vector3(XnaGame.XnaGame.Random.Next(-200, 200), XnaGame.XnaGame.Random.Next(200, 350), 0);
                     a.LifeTime = TimeSpan.FromSeconds(XnaGame.XnaGame.Random.Next(6, 9));
 
-                    ((GameObject)a).Visible = true;
-                    ((GameObject)a).KillAllActions();
+                    a.Visible = true;
+                    a.KillAllActions();
                     a.Physics = true;
-                    ((GameObject)a).KillAllActions();
-                    ((GameObject)SceneRoot).AddChild(a);
+                    a.KillAllActions();
+                    SceneRoot.AddChild(a);
 
                     ammospawned++;
                 }
@@ -821,7 +821,7 @@ namespace ShatterGame
             {
                 // Counts only objects that are both visible and attached directly to SceneRoot. A
                 // hidden object still in the scene is not counted.
-                if (((GameObject)_enemies[i]).Visible && (GameObject)_enemies[i].Parent == (GameObject)SceneRoot)
+                if (_enemies[i].Visible && _enemies[i].Parent == SceneRoot)
                 {
                     active++;
                 }
@@ -839,7 +839,7 @@ namespace ShatterGame
             int active = 0;
             for (int i = 0; i < _ammo.Count; i++)
             {
-                if (((GameObject)_ammo[i]).Visible && (GameObject)_ammo[i].Parent == (GameObject)SceneRoot)
+                if (_ammo[i].Visible && _ammo[i].Parent == SceneRoot)
                 {
                     active++;
                 }
@@ -880,23 +880,23 @@ namespace ShatterGame
 
             GameState = PlayState.PlayGame;
 
-            ((GameObject)_playerCusors[4]).RunAction(XnaGame.Actions.ColorTo.Create(Color.White, TimeSpan.FromSeconds(0.25)));
+            _playerCusors[4].RunAction(XnaGame.Actions.ColorTo.Create(Color.White, TimeSpan.FromSeconds(0.25)));
             for (int i = 0; i < 4; i++)
             {
-                ((GameObject)_playerCusors[i]).RunAction(XnaGame.Actions.ColorTo.Create(Color.White, TimeSpan.FromSeconds(0.25)));
+                _playerCusors[i].RunAction(XnaGame.Actions.ColorTo.Create(Color.White, TimeSpan.FromSeconds(0.25)));
 
                 // Only Ready players get cursors, guns and control back. Markers are shown only in
                 // multiplayer.
                 if (_shatterAvatars[i] != null && _multiStates[i] == MultiPlayerState.Ready)
                 {
-                    ((GameObject)_playerCusors[i]).Visible = true;
-                    ((GameObject)_avatarGuns[i]).Visible = true;
+                    _playerCusors[i].Visible = true;
+                    _avatarGuns[i].Visible = true;
                     if (!IsMultiplayerGame)
-                        ((SpriteObject)_multiMarkers[i]).Visible = false;
+                        _multiMarkers[i].Visible = false;
                     else
-                        ((SpriteObject)_multiMarkers[i]).Visible = true;
+                        _multiMarkers[i].Visible = true;
                     _shatterAvatars[i].Controllable = true;
-                    ((GameObject)_shatterAvatars[i]).KillAllActions();
+                    _shatterAvatars[i].KillAllActions();
                 }
             }
 
@@ -933,7 +933,7 @@ namespace ShatterGame
             // D9 is in play.
             for (int i = 0; i < _enemies.Count; i++)
             {
-                if (((GameObject)_enemies[i]).Visible && (GameObject)_enemies[i].Parent == (GameObject)SceneRoot)
+                if (_enemies[i].Visible && _enemies[i].Parent == SceneRoot)
                 {
                     if (_enemies[i].Type == Enemy.EnemyType.D9)
                         return _enemies[i];

@@ -132,7 +132,7 @@ namespace ShatterGame
                             angle = -0.1f;
                         }
 
-                        rotation = rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, angle);
+                        rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, angle);
                     }
 
                     // rotate it on x and z (in that order)

@@ -214,8 +214,8 @@ namespace ShatterGame
 
             GameObjects["Logo"].Visible = true;
 
-            ((PausedDialog)GameObjects["PausedDialog"]).Visible = false;
-            ((PausedDialog)GameObjects["PausedDialog"]).RemoveFromParent();
+            GameObjects["PausedDialog"].Visible = false;
+            GameObjects["PausedDialog"].RemoveFromParent();
 
 
             for (int i = 0; i < RenderManager.HudList.Count; i++)
@@ -266,11 +266,11 @@ namespace ShatterGame
         /// </summary>
         public void SetUpForMenu()
         {
-            ((UpsellDialog)GameObjects["Upsell"]).KillAllActions();
+            GameObjects["Upsell"].KillAllActions();
 
             PortalTimer = TimeSpan.Zero;
             WaveNumber = 0;
-            ((UpsellDialog)GameObjects["Upsell"]).RemoveFromParent();
+            GameObjects["Upsell"].RemoveFromParent();
 
             TreeBack tb2 = (TreeBack)GameObjects["TreeBack"];
             CityBack cb2 = (CityBack)GameObjects["CityBack"];
@@ -332,7 +332,7 @@ namespace ShatterGame
                 wc.KillAllActions();
                 wc.RemoveFromParent();
 
-                GameObject parent = ((MenuDialog)GameObjects["MainMenu"]).Parent;
+                GameObject parent = GameObjects["MainMenu"].Parent;
 
 
                 // This full teardown runs only when the main menu is not already under the scene
@@ -475,10 +475,10 @@ namespace ShatterGame
                         _playerHUDs[i].Visible = false;
                     }
 
-                    ((UpsellDialog)GameObjects["Upsell"]).RemoveFromParent();
+                    GameObjects["Upsell"].RemoveFromParent();
 
-                    ((PausedDialog)GameObjects["PausedDialog"]).Visible = false;
-                    ((PausedDialog)GameObjects["PausedDialog"]).RemoveFromParent();
+                    GameObjects["PausedDialog"].Visible = false;
+                    GameObjects["PausedDialog"].RemoveFromParent();
                 }
             }
 
@@ -634,13 +634,13 @@ namespace ShatterGame
             {
                 if (GameState == PlayState.UpSell)
                 {
-                    ((UpsellDialog)GameObjects["Upsell"]).RemoveFromParent();
+                    GameObjects["Upsell"].RemoveFromParent();
 
                     SetUpForMenu();
                 }
 
 
-                MenuDialog menu = ((MenuDialog)GameObjects["MainMenu"]);
+                MenuDialog menu = (MenuDialog)GameObjects["MainMenu"];
                 BuyLabel.Visible = false;
                 menu.BuyButton.Visible = false;
             }

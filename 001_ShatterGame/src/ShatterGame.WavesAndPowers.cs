@@ -323,7 +323,7 @@ namespace ShatterGame
 
             // The menu is popped out only if it is still attached to the scene, so starting a game
             // from another screen doesn't pop a dialog that isn't shown.
-            if (((GameObject)GameObjects["MainMenu"]).Parent == SceneRoot)
+            if (GameObjects["MainMenu"].Parent == SceneRoot)
             {
                 ((MenuDialog)GameObjects["MainMenu"]).PopOut();
             }
@@ -709,15 +709,13 @@ namespace ShatterGame
 
         private Medal GetMedal(Medal.MedalType t)
         {
-            ShatterGame context = GameContext as ShatterGame;
-
             // A fixed 27 entries per medal type are scanned. If all are attached, null is
             // returned, and EarnMedal would then fail on KillAllActions.
             for (int i = 0; i < 27; i++)
             {
-                if (context.Medals[t][i].Parent == null)
+                if (Medals[t][i].Parent == null)
                 {
-                    return context.Medals[t][i];
+                    return Medals[t][i];
                 }
             }
             return null; //quietly fail

@@ -140,10 +140,10 @@ namespace ShatterGame
                 TextPlayerNames[i].Text = HighScoresList.PlayerName[i];
 				TextPlayerScores[i].Text = HighScoresList.Score[i].ToString();
                 // Rows start at y = 434 and step 40 apart, so row 9 sits at 434 + 360 = 794.
-                TextPlayerNames[i].Position = new Vector3(632.0f, 434.0f + 40.0f * (float)i, 0.0f);
+                TextPlayerNames[i].Position = new Vector3(632.0f, 434.0f + 40.0f * i, 0.0f);
                 // Scores are right-aligned on x = 1205 by subtracting the text width; a
                 // 100-pixel-wide score starts at 1105.
-                TextPlayerScores[i].Position = new Vector3(1205 - TextPlayerScores[i].Width, 434.0f + 40.0f * (float)i, 0.0f);
+                TextPlayerScores[i].Position = new Vector3(1205 - TextPlayerScores[i].Width, 434.0f + 40.0f * i, 0.0f);
                 
                 TextPlayerNames[i].Visible = true;
                 TextPlayerScores[i].Visible = true;
