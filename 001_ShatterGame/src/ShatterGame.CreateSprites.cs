@@ -408,12 +408,11 @@ namespace ShatterGame
                 _puffs.Add(new Glow(Textures["Art/fx/mortar_2"], (Enemy.EnemyType.Puff)));
             }
 
-            // The D9 pool size follows MaxScores, so changing that constant also changes how many
-            // of these enemies can be active at once. Every enemy pushed onto _enemies has a glow
+            // Ten D9 enemies are pooled. Every enemy pushed onto _enemies has a glow
             // of the same type pushed onto _glows in the same iteration, so index i in both lists
             // always refers to a matching enemy and glow. Any new enemy type added below must keep
             // this pairing or every later index shifts out of step.
-            for (int i = 0; i < MaxScores; ++i)
+            for (int i = 0; i < 10; ++i)
             {
                 Enemy temp = new Enemy(Textures["Art/game_pieces/black_goo"], Enemy.EnemyType.D9);
                 _enemies.Add(temp);
@@ -421,8 +420,8 @@ namespace ShatterGame
                 _glows.Add(new Glow(Textures["Art/fx/blackglow"], Enemy.EnemyType.D9));
             }
             // After the D9 block, the fixed pools add 20 Stealth, 40 Speedy and 15 each of Green,
-            // Orange, Blue, Pink and Red, so _enemies and _glows each gain MaxScores + 135
-            // entries, assuming both lists start empty.
+            // Orange, Blue, Pink and Red, so _enemies and _glows each hold 145 entries, assuming
+            // both lists start empty.
             for (int i = 0; i < 20; ++i)
             {
                 Enemy temp = new Enemy(Textures["Art/game_pieces/stealth"], Enemy.EnemyType.Stealth);

@@ -726,13 +726,13 @@ namespace ShatterGame
                 // The shake offsets are all taken from the scene position at spawn time. The last
                 // move returns the scene to that position.
                 SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position + new Vector3(10, 10, 0), TimeSpan.FromSeconds(0.1f)));
-                SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position + new Vector3(DepthBuy, DepthBuy, 0), TimeSpan.FromSeconds(0.1f)));
+                SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position + new Vector3(-10, -10, 0), TimeSpan.FromSeconds(0.1f)));
 
                 SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position + new Vector3(10, 10, 0), TimeSpan.FromSeconds(0.1f)));
-                SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position + new Vector3(DepthBuy, DepthBuy, 0), TimeSpan.FromSeconds(0.1f)));
+                SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position + new Vector3(-10, -10, 0), TimeSpan.FromSeconds(0.1f)));
 
                 SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position + new Vector3(10, 10, 0), TimeSpan.FromSeconds(0.1f)));
-                SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position + new Vector3(DepthBuy, DepthBuy, 0), TimeSpan.FromSeconds(0.1f)));
+                SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position + new Vector3(-10, -10, 0), TimeSpan.FromSeconds(0.1f)));
 
                 SceneRoot.RunAction(XnaGame.Actions.MoveTo.Create(SceneRoot.Position, TimeSpan.FromSeconds(0.1f)));
 

@@ -299,13 +299,12 @@ namespace ShatterGame
                         // Have to correctly check for bottom bounds
                         if (_playerCusors[i].Position.Y >= -30)
                         {
-                            // Y is capped at -30 at the top and at DepthHUD at the bottom.
-                            // DepthHUD is used here as a Y limit.
+                            // Y is capped at -30 at the top and at -900 at the bottom.
                             _playerCusors[i].Position = new Vector3(_playerCusors[i].Position.X, -30, _playerCusors[i].Position.Z);
                         }
-                        if (_playerCusors[i].Position.Y <= DepthHUD)
+                        if (_playerCusors[i].Position.Y <= -900)
                         {
-                            _playerCusors[i].Position = new Vector3(_playerCusors[i].Position.X, DepthHUD, _playerCusors[i].Position.Z);
+                            _playerCusors[i].Position = new Vector3(_playerCusors[i].Position.X, -900, _playerCusors[i].Position.Z);
                         }
 
                         // can't go into the player
@@ -367,9 +366,9 @@ namespace ShatterGame
                 {
                     _playerCusors[playerInd].Position = new Vector3(_playerCusors[playerInd].Position.X, -30, _playerCusors[playerInd].Position.Z);
                 }
-                if (_playerCusors[playerInd].Position.Y <= DepthHUD)
+                if (_playerCusors[playerInd].Position.Y <= -900)
                 {
-                    _playerCusors[playerInd].Position = new Vector3(_playerCusors[playerInd].Position.X, DepthHUD, _playerCusors[playerInd].Position.Z);
+                    _playerCusors[playerInd].Position = new Vector3(_playerCusors[playerInd].Position.X, -900, _playerCusors[playerInd].Position.Z);
                 }
 
                 // can't go into the player

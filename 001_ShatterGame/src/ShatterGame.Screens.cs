@@ -80,7 +80,7 @@ namespace ShatterGame
                         // Each player stands centred on its own pad. Depth steps back by 200 per
                         // slot: slot 0 is at -1000 and slot 3 at -1600, so players do not share a
                         // depth.
-                        player.Position = new Vector3(_multiPads[i].Position.X + _multiPads[i].Width / 2, AvatarFloorLine,-1000 - 200 * (i));
+                        player.Position = new Vector3(_multiPads[i].Position.X + _multiPads[i].Width / 2, AvatarFloorLine, DepthAvatar - 200 * i);
 
                         _multiMarkers[i].Visible = true;
                     }
@@ -95,7 +95,7 @@ namespace ShatterGame
                 player.RemoveFromParent();
                 SceneRoot.AddChild(player);
                 player.Visible = true;
-                player.Position = new Vector3(_multiPads[0].Position.X + _multiPads[0].Width / 2, AvatarFloorLine, -1000);
+                player.Position = new Vector3(_multiPads[0].Position.X + _multiPads[0].Width / 2, AvatarFloorLine, DepthAvatar);
             }
         }
 

@@ -363,16 +363,16 @@ namespace ShatterGame
                 // (-1000, -1200, ...) so avatars don't overlap in Z.
                 if(index <= 1) 
                 {
-                    _shatterAvatars[index].Position  = new Vector3(-170,AvatarFloorLine, -1000 - (200 * index));
+                    _shatterAvatars[index].Position  = new Vector3(-170,AvatarFloorLine, DepthAvatar - 200 * index);
                 }
                 else
                 {
-                    _shatterAvatars[index].Position = new Vector3(1920+150, AvatarFloorLine, -1000 - (200 * index));
+                    _shatterAvatars[index].Position = new Vector3(1920+150, AvatarFloorLine, DepthAvatar - 200 * index);
                 }
                 
                 _shatterAvatars[index].Scale = new Vector3(100, 100, 100);
                 _shatterAvatars[index].Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, (float)Math.PI);
-                _shatterAvatars[index].RunTo(new Vector3(_multiPads[index].Position.X + _multiPads[index].Width / 2, AvatarFloorLine, -1000 - (200 * index)));
+                _shatterAvatars[index].RunTo(new Vector3(_multiPads[index].Position.X + _multiPads[index].Width / 2, AvatarFloorLine, DepthAvatar - 200 * index));
                 _shatterAvatars[index].AddChild(_avatarGuns[index]);
                 _shatterAvatars[index].Visible = true;
                 _avatarGuns[index].Visible = true;
@@ -390,10 +390,10 @@ namespace ShatterGame
                     _avatarGuns[index].RemoveFromParent();
                     _shatterAvatars[index].RemoveFromParent();
                     _shatterAvatars[index].KillAllActions();
-                    _shatterAvatars[index].Position = new Vector3(-170, AvatarFloorLine, -1000 - (200 * index));
+                    _shatterAvatars[index].Position = new Vector3(-170, AvatarFloorLine, DepthAvatar - 200 * index);
                     _shatterAvatars[index].Scale = new Vector3(150, 150, 150);
                     _shatterAvatars[index].Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, (float)Math.PI);
-                    _shatterAvatars[index].RunTo(new Vector3(300, AvatarFloorLine, -1000 - (200 * index)));
+                    _shatterAvatars[index].RunTo(new Vector3(300, AvatarFloorLine, DepthAvatar - 200 * index));
                     _shatterAvatars[index].AddChild(_avatarGuns[index]);
                     _shatterAvatars[index].Visible = true;
                     _avatarGuns[index].Visible = true;
@@ -409,9 +409,8 @@ namespace ShatterGame
                 var avatar = _shatterAvatars[i];
                 if (avatar != null)
                 {
-                    // DepthBullet is used as the X target, which sends each avatar running toward
-                    // that X position.
-                    avatar.RunTo(new Vector3(DepthBullet, avatar.Position.Y, avatar.Position.Z));
+                    // Each avatar runs off the left edge of the screen, to X -200.
+                    avatar.RunTo(new Vector3(-200, avatar.Position.Y, avatar.Position.Z));
                 }
             }
         }
@@ -464,15 +463,14 @@ namespace ShatterGame
                         firePower--;
                         fired = true;
                         var b = _bullets[i];
-                        // The spread widens with BulletsPossible. Random.Next needs min <= max,
-                        // which depends on MaxScores and BulletsPossible together; changing either
-                        // constant can make the lower bound exceed the upper one and throw.
+                        // The spread widens with BulletsPossible: none for one bullet, -40 to 39
+                        // for five.
                         var goofx =
-                             Random.Next((MaxScores - (MaxScores * BulletsPossible)),
-                                         -10 + (MaxScores * BulletsPossible));
+                             Random.Next((10 - (10 * BulletsPossible)),
+                                         -10 + (10 * BulletsPossible));
                         var goofy =
-                             Random.Next((MaxScores - (MaxScores * BulletsPossible)),
-                                         -10 + (MaxScores * BulletsPossible));
+                             Random.Next((10 - (10 * BulletsPossible)),
+                                         -10 + (10 * BulletsPossible));
 
                         var target_x = cursorTargetX + goofx;
                         var target_y = cursorTargetY + goofy;
@@ -659,8 +657,8 @@ namespace ShatterGame
                     }
                 }
             }
-            // The Zapped medal needs strictly more kills than MaxScores.
-            if (killed > MaxScores)
+            // The Zapped medal needs more than 10 kills.
+            if (killed > 10)
             {
                 EarnMedal(Medal.MedalType.Zapped);
             }
@@ -751,7 +749,7 @@ namespace ShatterGame
             // attached to the scene until detached elsewhere.
             pulse.RunAction(MultiAction.Create(scale,fade));
             pulse.RunAction(VisibleAction.Create(false));
-            pulse.Color = new Color(255, 255, 255, 255);
+            pulse.Color = Color.White;
             SceneRoot.AddChild(pulse);
         }
 
