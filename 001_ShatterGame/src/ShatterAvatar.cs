@@ -152,16 +152,16 @@ namespace ShatterGame
             _currentAction = AvatarState.Running;
             // Turns toward the travel direction over 0.25 s: 5π/4 (225°) around Up when heading to
             // larger X, 3π/4 (135°) otherwise.
-            var rlleft = RotateTo.Create(Quaternion.CreateFromAxisAngle(Vector3.Up, MathHelper.Pi + MathHelper.PiOver4), TimeSpan.FromSeconds(.25));
-            var rlright = RotateTo.Create(Quaternion.CreateFromAxisAngle(Vector3.Up, MathHelper.PiOver2 + MathHelper.PiOver4), TimeSpan.FromSeconds(.25));
-            var p2 = MoveTo.Create(dest, TimeSpan.FromMilliseconds(_speed));
+            var faceRight = RotateTo.Create(Quaternion.CreateFromAxisAngle(Vector3.Up, MathHelper.Pi + MathHelper.PiOver4), TimeSpan.FromSeconds(.25));
+            var faceLeft = RotateTo.Create(Quaternion.CreateFromAxisAngle(Vector3.Up, MathHelper.PiOver2 + MathHelper.PiOver4), TimeSpan.FromSeconds(.25));
+            var move = MoveTo.Create(dest, TimeSpan.FromMilliseconds(_speed));
             if (dest.X > Position.X)
             {
-                RunAction(MultiAction.Create(p2, rlleft));
+                RunAction(MultiAction.Create(move, faceRight));
             }
             else
             {
-                RunAction(MultiAction.Create(p2, rlright));
+                RunAction(MultiAction.Create(move, faceLeft));
             }
 
 
@@ -212,10 +212,10 @@ namespace ShatterGame
                 
                 // Reversed switches control to the right stick. The stick gives -1..1, scaled by
                 // VelocityMultiplier.
-                float xms = gamestate.ThumbSticks.Left.X * VelocityMultiplier;
+                float xMove = gamestate.ThumbSticks.Left.X * VelocityMultiplier;
                 if (Reversed)
                 {
-                    xms = gamestate.ThumbSticks.Right.X * VelocityMultiplier;
+                    xMove = gamestate.ThumbSticks.Right.X * VelocityMultiplier;
                 }
 
                 if (gamestate.IsButtonDown(Buttons.LeftTrigger))
@@ -241,7 +241,7 @@ namespace ShatterGame
                 {
                     // Entering PlayerControlled needs |x| of at least 0.1, while leaving needs
                     // 0.01 or less, so small stick noise doesn't flip states.
-                    if (Math.Abs(xms) >= 0.1f && Controllable)
+                    if (Math.Abs(xMove) >= 0.1f && Controllable)
                     {
                         _currentAction = AvatarState.PlayerControlled;
                     }
@@ -251,12 +251,12 @@ namespace ShatterGame
                     // At full deflection: 1.0 × 16.67 ms × 0.45 ≈ 7.5 units per 60 Hz frame, or
                     // 450 units per second.
                     if (Controllable)
-                        Position += new Vector3((xms * (float)dt.TotalMilliseconds) * .45f, 0, 0);
+                        Position += new Vector3((xMove * (float)dt.TotalMilliseconds) * .45f, 0, 0);
 
                     _gameContext.CapAvatarPosition(this);
                     _runTime += dt;
 
-                    if (Math.Abs(xms) <= 0.01f)
+                    if (Math.Abs(xMove) <= 0.01f)
                     {
                         // Cancels any leftover RunTo move or turn before turning back to π.
                         KillAllActions();

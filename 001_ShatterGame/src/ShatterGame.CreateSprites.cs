@@ -58,57 +58,57 @@ namespace ShatterGame
             mainMenu.Pivot = new Vector3((mainMenu.WorldBoundingBox.Max.X - mainMenu.WorldBoundingBox.Min.X) / 2, 
                                          (mainMenu.WorldBoundingBox.Min.Y - mainMenu.WorldBoundingBox.Max.Y) / 2, 0.0f);
 
-            UpsellDialog Upsell = new UpsellDialog();
-            Upsell.Position = new Vector3(960, -635, DepthBuy);
-            Upsell.Pivot = new Vector3(
-                (Upsell.WorldBoundingBox.Max.X - Upsell.WorldBoundingBox.Min.X) / 2,
-                (Upsell.WorldBoundingBox.Min.Y - Upsell.WorldBoundingBox.Max.Y) / 2,
+            UpsellDialog upsell = new UpsellDialog();
+            upsell.Position = new Vector3(960, -635, DepthBuy);
+            upsell.Pivot = new Vector3(
+                (upsell.WorldBoundingBox.Max.X - upsell.WorldBoundingBox.Min.X) / 2,
+                (upsell.WorldBoundingBox.Min.Y - upsell.WorldBoundingBox.Max.Y) / 2,
                 0.0f);
-            GameObjects["Upsell"] = Upsell;
+            GameObjects["Upsell"] = upsell;
             // The upsell dialog is registered by name but starts hidden. It sits at DepthBuy so
             // that it draws in the same layer as the other overlay dialogs.
-            Upsell.Visible = false;
+            upsell.Visible = false;
 
-            InstructionsDialog Instructions = new InstructionsDialog();
-            Instructions.Position = new Vector3(960, -635, DepthBuy);
-            Instructions.Pivot = new Vector3(
-                (Instructions.WorldBoundingBox.Max.X - Instructions.WorldBoundingBox.Min.X) / 2,
-                (Instructions.WorldBoundingBox.Min.Y - Instructions.WorldBoundingBox.Max.Y) / 2,
+            InstructionsDialog instructions = new InstructionsDialog();
+            instructions.Position = new Vector3(960, -635, DepthBuy);
+            instructions.Pivot = new Vector3(
+                (instructions.WorldBoundingBox.Max.X - instructions.WorldBoundingBox.Min.X) / 2,
+                (instructions.WorldBoundingBox.Min.Y - instructions.WorldBoundingBox.Max.Y) / 2,
                 0.0f);
-            SceneRoot.AddChild(Instructions);
-            Instructions.Visible = false;
+            SceneRoot.AddChild(instructions);
+            instructions.Visible = false;
 
-            HighScoresDialog HighScore = new HighScoresDialog();
-            HighScore.Position = new Vector3(960, -635, DepthBuy);
-            HighScore.Pivot = new Vector3(
-                (HighScore.WorldBoundingBox.Max.X - HighScore.WorldBoundingBox.Min.X) / 2,
-                (HighScore.WorldBoundingBox.Min.Y - HighScore.WorldBoundingBox.Max.Y) / 2,
+            HighScoresDialog highScores = new HighScoresDialog();
+            highScores.Position = new Vector3(960, -635, DepthBuy);
+            highScores.Pivot = new Vector3(
+                (highScores.WorldBoundingBox.Max.X - highScores.WorldBoundingBox.Min.X) / 2,
+                (highScores.WorldBoundingBox.Min.Y - highScores.WorldBoundingBox.Max.Y) / 2,
                 0.0f);
-            HighScore.Visible = false;
+            highScores.Visible = false;
 
-            GameOverDialog GameOver = new GameOverDialog();
-            GameOver.Position = new Vector3(960, -635, DepthBuy);
-            GameOver.Pivot = new Vector3(
-                (GameOver.WorldBoundingBox.Max.X - GameOver.WorldBoundingBox.Min.X) / 2,
-                (GameOver.WorldBoundingBox.Min.Y - GameOver.WorldBoundingBox.Max.Y) / 2,
+            GameOverDialog gameOver = new GameOverDialog();
+            gameOver.Position = new Vector3(960, -635, DepthBuy);
+            gameOver.Pivot = new Vector3(
+                (gameOver.WorldBoundingBox.Max.X - gameOver.WorldBoundingBox.Min.X) / 2,
+                (gameOver.WorldBoundingBox.Min.Y - gameOver.WorldBoundingBox.Max.Y) / 2,
                 0.0f);
 
-            WaveComplete Wave = new WaveComplete();
-            Wave.Position = new Vector3(960, -635, DepthBuy);
-            Wave.Pivot = new Vector3(
-                (Wave.WorldBoundingBox.Max.X - Wave.WorldBoundingBox.Min.X) / 2,
-                (Wave.WorldBoundingBox.Min.Y - Wave.WorldBoundingBox.Max.Y) / 2,
+            WaveComplete waveComplete = new WaveComplete();
+            waveComplete.Position = new Vector3(960, -635, DepthBuy);
+            waveComplete.Pivot = new Vector3(
+                (waveComplete.WorldBoundingBox.Max.X - waveComplete.WorldBoundingBox.Min.X) / 2,
+                (waveComplete.WorldBoundingBox.Min.Y - waveComplete.WorldBoundingBox.Max.Y) / 2,
                 0.0f);
-            SceneRoot.AddChild(Wave);
-            Wave.Visible = false;
+            SceneRoot.AddChild(waveComplete);
+            waveComplete.Visible = false;
 
-            PausedDialog PausedMenu = new PausedDialog();
+            PausedDialog pausedDialog = new PausedDialog();
             // The paused dialog sits 100 units higher than the other dialogs, which share (960,
             // -635).
-            PausedMenu.Position = new Vector3(960, -535, DepthBuy);
-            PausedMenu.Pivot = new Vector3((PausedMenu.WorldBoundingBox.Max.X - PausedMenu.WorldBoundingBox.Min.X) / 2,
-                                           (PausedMenu.WorldBoundingBox.Min.Y - PausedMenu.WorldBoundingBox.Max.Y) / 2,
-                                           0.0f);
+            pausedDialog.Position = new Vector3(960, -535, DepthBuy);
+            pausedDialog.Pivot = new Vector3((pausedDialog.WorldBoundingBox.Max.X - pausedDialog.WorldBoundingBox.Min.X) / 2,
+                                             (pausedDialog.WorldBoundingBox.Min.Y - pausedDialog.WorldBoundingBox.Max.Y) / 2,
+                                             0.0f);
 
             CityScapePortal = new Portal( Textures["Art/fx/portal_to_cityscape"], 
                                           Textures["Art/fx/cityscape_ring"] );
@@ -364,29 +364,29 @@ namespace ShatterGame
 
             // Both plasma sprites start at the same spot and depth as the portal sprite and stay
             // hidden until they are used.
-            SpriteObject Plasma = new SpriteObject(Textures["Art/fx/plasma"]);
-            SceneRoot.AddChild(Plasma);
-            Plasma.Position = new Vector3(600, -800, (DepthPortals));
-            Plasma.Visible = false;
-            Plasma.Pivot = new Vector3(Plasma.Width / 2, -Plasma.Height / 2,0);
+            SpriteObject plasma = new SpriteObject(Textures["Art/fx/plasma"]);
+            SceneRoot.AddChild(plasma);
+            plasma.Position = new Vector3(600, -800, DepthPortals);
+            plasma.Visible = false;
+            plasma.Pivot = new Vector3(plasma.Width / 2, -plasma.Height / 2,0);
 
-            SpriteObject Plasma2 = new SpriteObject(Textures["Art/fx/plasma"]);
-            SceneRoot.AddChild(Plasma2);
-            Plasma2.Position = new Vector3(600, -800, (DepthPortals));
-            Plasma2.Visible = false;
-            Plasma2.Pivot = new Vector3(Plasma.Width / 2, -Plasma.Height / 2, 0);
+            SpriteObject plasma2 = new SpriteObject(Textures["Art/fx/plasma"]);
+            SceneRoot.AddChild(plasma2);
+            plasma2.Position = new Vector3(600, -800, DepthPortals);
+            plasma2.Visible = false;
+            plasma2.Pivot = new Vector3(plasma.Width / 2, -plasma.Height / 2, 0);
 
-            GameObjects["Plasma"] = Plasma;
-            GameObjects["Plasma2"] = Plasma2;
+            GameObjects["Plasma"] = plasma;
+            GameObjects["Plasma2"] = plasma2;
             
-            SpriteObject Portal = new SpriteObject(Textures["Art/fx/portal_to_cityscape"]);
-            SceneRoot.AddChild(Portal);
-            Portal.Position = new Vector3(600, -800, (DepthPortals));
-            GameObjects["Portal"] = Portal;
-            Portal.Visible = false;
+            SpriteObject portal = new SpriteObject(Textures["Art/fx/portal_to_cityscape"]);
+            SceneRoot.AddChild(portal);
+            portal.Position = new Vector3(600, -800, DepthPortals);
+            GameObjects["Portal"] = portal;
+            portal.Visible = false;
             // Unlike the plasma sprites, this pivot uses the full negative height, which puts it
             // at the bottom centre of the sprite.
-            Portal.Pivot = new Vector3(Portal.Width / 2, -Portal.Height, 0);
+            portal.Pivot = new Vector3(portal.Width / 2, -portal.Height, 0);
 
 
             // These keys are how other code looks up these objects by name, so renaming a key
@@ -395,17 +395,17 @@ namespace ShatterGame
             GameObjects["MainMenu"] = mainMenu;
             GameObjects["PressStart"] = pressStart;
             GameObjects["ScalingText"] = pressScreenScale;
-            GameObjects["PausedDialog"] = PausedMenu;
-            GameObjects["Instructions"] = Instructions;
-            GameObjects["WaveComplete"] = Wave;
-            GameObjects["GameOver"] = GameOver;
-            GameObjects["HighScores"] = HighScore;
+            GameObjects["PausedDialog"] = pausedDialog;
+            GameObjects["Instructions"] = instructions;
+            GameObjects["WaveComplete"] = waveComplete;
+            GameObjects["GameOver"] = gameOver;
+            GameObjects["HighScores"] = highScores;
 
             // 50 puff effects are pre-allocated so that explosions never allocate during play.
             // They use the Puff enemy type as their tag.
             for (int i = 0; i < 50; ++i)
             {
-                _puffs.Add(new Glow(Textures["Art/fx/mortar_2"], (Enemy.EnemyType.Puff)));
+                _puffs.Add(new Glow(Textures["Art/fx/mortar_2"], Enemy.EnemyType.Puff));
             }
 
             // Ten D9 enemies are pooled. Every enemy pushed onto _enemies has a glow

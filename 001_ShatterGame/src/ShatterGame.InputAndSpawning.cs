@@ -347,17 +347,17 @@ namespace ShatterGame
         /// <summary>
         /// Find the first free power up of a type
         /// </summary>
-        /// <param name="_ar">list of that type</param>
+        /// <param name="powerUps">list of that type</param>
         /// <returns>the first free power up</returns>
-        public PowerUp FindUsable(List<PowerUp> _ar)
+        public PowerUp FindUsable(List<PowerUp> powerUps)
         {
             // A power-up that is not visible counts as free. Returns null when every one of that
             // type is in use, and callers must then skip the spawn.
-            for (int i = 0; i < _ar.Count; i++)
+            for (int i = 0; i < powerUps.Count; i++)
             {
-                if (!_ar[i].Visible)
+                if (!powerUps[i].Visible)
                 {
-                    return _ar[i];
+                    return powerUps[i];
                 }
             }
 
@@ -457,17 +457,17 @@ namespace ShatterGame
                 // In multiplayer the target is the mean X of the Ready avatars, and the argument
                 // is overwritten.
                 float average = 0;
-                int d = 0;
+                int count = 0;
                 for (int i = 0; i < 4; i++)
                 {
                     if (_shatterAvatars[i] != null && _multiStates[i] == MultiPlayerState.Ready)
                     {
                         average += _shatterAvatars[i].Position.X;
-                        d++;
+                        count++;
                     }
                 }
 
-                average /= d;
+                average /= count;
 
                 if (average > 1000)
                 {

@@ -272,12 +272,12 @@ namespace ShatterGame
             WaveNumber = 0;
             GameObjects["Upsell"].RemoveFromParent();
 
-            TreeBack tb2 = (TreeBack)GameObjects["TreeBack"];
-            CityBack cb2 = (CityBack)GameObjects["CityBack"];
+            TreeBack tb = (TreeBack)GameObjects["TreeBack"];
+            CityBack cb = (CityBack)GameObjects["CityBack"];
             DoomBack db = (DoomBack)GameObjects["DoomBack"];
 
-            tb2.KillAllActions();
-            cb2.KillAllActions();
+            tb.KillAllActions();
+            cb.KillAllActions();
             db.KillAllActions();
 
             // The scape is always reset to Doom when returning to the menu.
@@ -296,8 +296,8 @@ namespace ShatterGame
             // pivot, unit scale and white colour, at background depth.
             if (IsTrialMode)
             {
-                tb2.RemoveFromParent();
-                cb2.RemoveFromParent();
+                tb.RemoveFromParent();
+                cb.RemoveFromParent();
                 db.RemoveFromParent();
 
                 db.Pivot = new Vector3(0, 0, 0);
@@ -307,8 +307,8 @@ namespace ShatterGame
 
                 SceneRoot.AddChild(db);
 
-                tb2.SetPositions();
-                cb2.SetPositions();
+                tb.SetPositions();
+                cb.SetPositions();
                 db.SetPositions();
 
             }

@@ -168,27 +168,27 @@ namespace ShatterGame
         {
             // -1 tells later code that this score did not enter the table.
             LastScoreInsert = -1;
-            int i0 = -1;
-            // i0 ends as the highest index whose score is beaten, not the first one, because every
-            // match overwrites it.
+            int insertIndex = -1;
+            // insertIndex ends as the highest index whose score is beaten, not the first one,
+            // because every match overwrites it.
             for (int i = 0; i < HighScoresList.Count; i++)
             {
                 if (Score > HighScoresList.Score[i])
                 {
-                    i0 = i;
+                    insertIndex = i;
                 }
             }
-            if (i0 >= 0)
+            if (insertIndex >= 0)
             {
                 int oldScore = 0;
                 string oldName = "Guest";
                 int oldLevel = 0;
-                // Walks from i0 down to 0, moving each entry one slot lower. The entry at index 0
-                // is dropped, and slot i0 is then overwritten below.
-                for (int i = i0; i >= 0; i--)
+                // Walks from insertIndex down to 0, moving each entry one slot lower. The entry at
+                // index 0 is dropped, and slot insertIndex is then overwritten below.
+                for (int i = insertIndex; i >= 0; i--)
                 {
-                    // The first pass only captures the entry at i0. Each later pass writes the
-                    // carried entry into slot i and carries that slot's old values on.
+                    // The first pass only captures the entry at insertIndex. Each later pass writes
+                    // the carried entry into slot i and carries that slot's old values on.
                     if (oldScore == 0)
                     {
                         oldScore = HighScoresList.Score[i];
@@ -197,18 +197,18 @@ namespace ShatterGame
                     }
                     else
                     {
-                        int score0 = HighScoresList.Score[i];
-                        string name0 = HighScoresList.PlayerName[i];
-                        int level0 = HighScoresList.Level[i];
+                        int displacedScore = HighScoresList.Score[i];
+                        string displacedName = HighScoresList.PlayerName[i];
+                        int displacedLevel = HighScoresList.Level[i];
                         HighScoresList.Score[i] = oldScore;
                         HighScoresList.PlayerName[i] = oldName;
                         HighScoresList.Level[i] = oldLevel;
-                        oldScore = score0;
-                        oldName = name0;
-                        oldLevel = level0;
+                        oldScore = displacedScore;
+                        oldName = displacedName;
+                        oldLevel = displacedLevel;
                     }
                 }
-                HighScoresList.Score[i0] = Score;
+                HighScoresList.Score[insertIndex] = Score;
                 if (IsMultiplayerGame)
                 {
                     string names = "";
@@ -227,21 +227,21 @@ namespace ShatterGame
                     // Bob, Carl" is exactly 14 and stays whole.
                     if (names.Length > 14)
                         names = names.Substring(0, 14);
-                    HighScoresList.PlayerName[i0] = names;
+                    HighScoresList.PlayerName[insertIndex] = names;
                 }
                 else
                 {
-                    string name0 = "";
+                    string name = "";
                     // Assumes the chosen player has an avatar. A null slot here would throw.
                     if (_shatterAvatars[(int)ChosenPlayer].ProfileName.Length > 14)
-                        name0 = _shatterAvatars[(int)ChosenPlayer].ProfileName.Substring(0, 14);
+                        name = _shatterAvatars[(int)ChosenPlayer].ProfileName.Substring(0, 14);
                     else
-                        name0 = _shatterAvatars[(int)ChosenPlayer].ProfileName;
-                    HighScoresList.PlayerName[i0] = name0;
+                        name = _shatterAvatars[(int)ChosenPlayer].ProfileName;
+                    HighScoresList.PlayerName[insertIndex] = name;
                 }
                 // Stores the wave reached alongside the score so the row keeps its level.
-                HighScoresList.Level[i0] = WaveNumber;
-                LastScoreInsert = i0;
+                HighScoresList.Level[insertIndex] = WaveNumber;
+                LastScoreInsert = insertIndex;
             }
         }
 

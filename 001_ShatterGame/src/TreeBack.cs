@@ -13,15 +13,15 @@ namespace ShatterGame
 {
     /// <summary>
     /// Forest backdrop made of left and right tile pairs 1920 units apart, with layers drifting at
-    /// different speeds as the parent moves. The fields named city are tree layers.
+    /// different speeds as the parent moves.
     /// </summary>
     public class TreeBack : SpriteObject
     {
         SpriteObject backLeft, backRight;
         SpriteObject floorLeft, floorRight;
         SpriteObject mistLeft, mistRight, mistBackLeft, mistBackRight;
-        GameObject city2Left, city2Right;
-        SpriteObject city3Left, city3Right;
+        GameObject frontTreesLeft, frontTreesRight;
+        SpriteObject backTreesLeft, backTreesRight;
         Vector3 _lastPosition = new Vector3(-1, -1, -1);
 
         public TreeBack(Texture2D tx) : base(tx)
@@ -36,10 +36,10 @@ namespace ShatterGame
             mistBackRight = new SpriteObject(textures["Art/tree_scape/backmist_right"]);
             mistLeft = new SpriteObject(textures["Art/tree_scape/frontmist_left"]);
             mistRight = new SpriteObject(textures["Art/tree_scape/frontmist_right"]);
-            city2Left = new SpriteObject(textures["Art/tree_scape/fronttrees_left"]);
-            city2Right = new SpriteObject(textures["Art/tree_scape/fronttrees_right"]);
-            city3Left = new SpriteObject(textures["Art/tree_scape/backtrees_left"]);
-            city3Right = new SpriteObject(textures["Art/tree_scape/backtrees_right"]);
+            frontTreesLeft = new SpriteObject(textures["Art/tree_scape/fronttrees_left"]);
+            frontTreesRight = new SpriteObject(textures["Art/tree_scape/fronttrees_right"]);
+            backTreesLeft = new SpriteObject(textures["Art/tree_scape/backtrees_left"]);
+            backTreesRight = new SpriteObject(textures["Art/tree_scape/backtrees_right"]);
 
             //BACKGROUND
             AddChild(backLeft);
@@ -56,12 +56,12 @@ namespace ShatterGame
             AddChild(mistBackLeft);
             AddChild(mistBackRight);
 
-            //MID-BACKGROUND BUILDINGS
-            AddChild(city2Left);
-            AddChild(city2Right);
+            //TREES
+            AddChild(frontTreesLeft);
+            AddChild(frontTreesRight);
 
-            AddChild(city3Left);
-            AddChild(city3Right);
+            AddChild(backTreesLeft);
+            AddChild(backTreesRight);
 
             SetPositions();
 
@@ -92,13 +92,13 @@ namespace ShatterGame
             mistBackLeft.Color = new Color(255, 255, 255, 100);
             mistBackRight.Color = new Color(255, 255, 255, 100);
 
-            //CITY2
-            city2Left.Position = new Vector3(0, -109, -3);
-            city2Right.Position = new Vector3(1920, -129, -3);
+            //FRONT TREES
+            frontTreesLeft.Position = new Vector3(0, -109, -3);
+            frontTreesRight.Position = new Vector3(1920, -129, -3);
 
-            //CITY3
-            city3Left.Position = new Vector3(0, -29, -5);
-            city3Right.Position = new Vector3(1920, 0, -5);
+            //BACK TREES
+            backTreesLeft.Position = new Vector3(0, -29, -5);
+            backTreesRight.Position = new Vector3(1920, 0, -5);
             
             _lastPosition = new Vector3(-1, -1, -1);
         }
@@ -124,13 +124,13 @@ namespace ShatterGame
             mistBackLeft.Color = new Color(this.Color.R, this.Color.G, this.Color.B, (byte)(this.Color.A * 100 / 255));
             mistBackRight.Color = mistBackLeft.Color;
 
-            //CITY2
-            city2Left.Color = this.Color;
-            city2Right.Color = this.Color;
+            //FRONT TREES
+            frontTreesLeft.Color = this.Color;
+            frontTreesRight.Color = this.Color;
             
-            //CITY3
-            city3Left.Color = this.Color;
-            city3Right.Color = this.Color;
+            //BACK TREES
+            backTreesLeft.Color = this.Color;
+            backTreesRight.Color = this.Color;
 
             // (-1, -1) marks "no position recorded yet". The first tick uses the current position,
             // so diff is 0 and nothing jumps. A parent that really sits at (-1, -1) would read as
@@ -149,11 +149,11 @@ namespace ShatterGame
             mistBackLeft.Position += new Vector3(-15 * diff, 0, 0);
             mistBackRight.Position += new Vector3(-15 * diff, 0, 0);
             
-            city2Left.Position += new Vector3(-3 * diff, 0, 0);
-            city2Right.Position += new Vector3(-3 * diff, 0, 0);
+            frontTreesLeft.Position += new Vector3(-3 * diff, 0, 0);
+            frontTreesRight.Position += new Vector3(-3 * diff, 0, 0);
             
-            city3Left.Position += new Vector3(-10 * diff, 0, 0);
-            city3Right.Position += new Vector3(-10 * diff, 0, 0);
+            backTreesLeft.Position += new Vector3(-10 * diff, 0, 0);
+            backTreesRight.Position += new Vector3(-10 * diff, 0, 0);
 
             // Storing the position after applying the shift makes each tick use only that tick's
             // movement, so the offsets add up without counting any move twice.

@@ -54,13 +54,13 @@ namespace ShatterGame.Dialogs
         public HighScoresDialog()
         {
             #region Get Objects
-            Dictionary<String, Texture2D> objects = XnaGame.XnaGame.GameContext.Textures;
+            Dictionary<String, Texture2D> textures = XnaGame.XnaGame.GameContext.Textures;
             
-            _back = new SpriteObject(objects["Art/Menu/menu_background"]);
+            _back = new SpriteObject(textures["Art/Menu/menu_background"]);
             _back.Position = new Vector3(0, 0, -50);
             AddChild(_back);
 
-            _backButton = new SpriteObject(objects["Art/Menu/back"]);
+            _backButton = new SpriteObject(textures["Art/Menu/back"]);
             _backButton.Position = new Vector3(570, -560, -10);
             _back.AddChild(_backButton);
 

@@ -52,34 +52,34 @@ namespace ShatterGame.Dialogs
             #region Get Objects
 
             // Get all of the textures from the game and create sprites for them
-            Dictionary<String, Texture2D> objects = XnaGame.XnaGame.GameContext.Textures;
+            Dictionary<String, Texture2D> textures = XnaGame.XnaGame.GameContext.Textures;
 
-            _back = new SpriteObject(objects["Art/Menu/menu_background"]);
+            _back = new SpriteObject(textures["Art/Menu/menu_background"]);
             _back.Position = new Vector3(0, 0, -50);
             AddChild(_back);
 
-            _resume = new SpriteObject(objects["Art/Menu/resume"]);
+            _resume = new SpriteObject(textures["Art/Menu/resume"]);
             _resume.Position = new Vector3(253, -300, 5);
             // Resume and QuitToMenu are children of the dialog itself rather than of _back.
             AddChild(_resume);
 
-            _quitToMenu = new SpriteObject(objects["Art/Menu/quit_to_menu"]);
+            _quitToMenu = new SpriteObject(textures["Art/Menu/quit_to_menu"]);
             _quitToMenu.Position = new Vector3(150, -400, 5);
             AddChild(_quitToMenu);
 
-            _text = new SpriteObject(objects["Art/Menu/paused"]);
+            _text = new SpriteObject(textures["Art/Menu/paused"]);
             _text.Position = new Vector3(90, -110, 0);
             AddChild(_text);
 
-            _select = new SpriteObject(objects["Art/Menu/select"]);
+            _select = new SpriteObject(textures["Art/Menu/select"]);
             _select.Position = new Vector3(9, -560, -10);
             _back.AddChild(_select);
 
-            _backButton = new SpriteObject(objects["Art/Menu/back"]);
+            _backButton = new SpriteObject(textures["Art/Menu/back"]);
             _backButton.Position = new Vector3(570, -560, -10);
             _back.AddChild(_backButton);
 
-            _selector = new SpriteObject(objects["Art/Menu/menu_selector"]);
+            _selector = new SpriteObject(textures["Art/Menu/menu_selector"]);
             _back.AddChild(_selector);            
 
             // Set the defaults
