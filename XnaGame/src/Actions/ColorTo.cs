@@ -13,7 +13,7 @@ namespace XnaGame.Actions
     public class ColorTo : IntervalAction
     {
         private Color _dest;
-        private Color _startPosition;
+        private Color _startColor;
 
         protected static Type _colorType = null;
         public static ColorTo Create(Color destination, TimeSpan timetoTake)
@@ -55,7 +55,7 @@ namespace XnaGame.Actions
         public override void Start( GameObject obj )
         {
             // Captured at Start; an unset colour starts the fade from White.
-            _startPosition = obj.Color;
+            _startColor = obj.Color;
             base.Start(obj);
         }
 
@@ -71,7 +71,7 @@ namespace XnaGame.Actions
             // Example: Black to White over 1000 ms at 250 ms elapsed lands about a quarter of the
             // way.
             float percent = (float)(_currentTime.TotalMilliseconds / _timeToTake.TotalMilliseconds);
-            spr.Color = Color.Lerp( _startPosition, _dest, percent);
+            spr.Color = Color.Lerp( _startColor, _dest, percent);
 
             base.Update(dt, spr);
         }

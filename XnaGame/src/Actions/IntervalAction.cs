@@ -56,9 +56,9 @@ namespace XnaGame.Actions
             }
         }
 
-        protected IntervalAction(TimeSpan a)
+        protected IntervalAction(TimeSpan timetoTake)
         {
-            _timeToTake = a;
+            _timeToTake = timetoTake;
         }
 
         public override void Start( GameObject obj )

@@ -29,7 +29,7 @@ namespace XnaGame.Engine
             {
                 // A fixed 1920x1080 volume centred on the view, independent of viewport size, with
                 // depth 1 to 10000.
-                ProjectionMatrix = Matrix.CreateOrthographic(1920, 1080, 1f, 10000);
+                ProjectionMatrix = Matrix.CreateOrthographic(RenderManager.ScreenWidth, RenderManager.ScreenHeight, 1f, 10000);
             }
             else
             {

@@ -198,9 +198,9 @@ namespace XnaGame.Engine
                 _sceneObjects = layer.Traverse(layer, _sceneObjects);
 
                 // for every object in this layer
-                for (int objctNum = 0; objctNum < _sceneObjects.Count; objctNum++)
+                for (int objectNum = 0; objectNum < _sceneObjects.Count; objectNum++)
                 {
-                    GameObject obj = _sceneObjects[objctNum];
+                    GameObject obj = _sceneObjects[objectNum];
                     _renderObjects.Add(obj);
                 }
 
