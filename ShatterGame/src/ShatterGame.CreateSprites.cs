@@ -116,17 +116,17 @@ namespace ShatterGame
                                           Textures["Art/fx/treescape_ring"] );
             DoomScapePortal = new Portal( Textures["Art/fx/portal_to_doomsday"], 
                                           Textures["Art/fx/doomsday_ring"] );
-            // Casting to float before dividing keeps the half-pixel on odd sizes. A width of 301
-            // gives 150.5, not 150. The negative Y places the pivot half the height below the top
-            // edge, which puts it at the portal's centre.
-            DoomScapePortal.Pivot = new Vector3((float)DoomScapePortal.Width / 2,
-                                                (float)-DoomScapePortal.Height / 2,
+            // A portal's Width and Height are floats, so odd sizes keep the half-pixel: a width
+            // of 301 gives 150.5, not 150. The negative Y places the pivot half the height below
+            // the top edge, which puts it at the portal's centre.
+            DoomScapePortal.Pivot = new Vector3(DoomScapePortal.Width / 2,
+                                                -DoomScapePortal.Height / 2,
                                                 0);
-            TreeScapePortal.Pivot = new Vector3((float)TreeScapePortal.Width / 2,
-                                                (float)-TreeScapePortal.Height / 2,
+            TreeScapePortal.Pivot = new Vector3(TreeScapePortal.Width / 2,
+                                                -TreeScapePortal.Height / 2,
                                                 0);
-            CityScapePortal.Pivot = new Vector3((float)CityScapePortal.Width / 2,
-                                                (float)-CityScapePortal.Height / 2,
+            CityScapePortal.Pivot = new Vector3(CityScapePortal.Width / 2,
+                                                -CityScapePortal.Height / 2,
                                                 0);
 
             // A one-pixel white texture scaled to 900 by 930 covers that whole area from the

@@ -61,7 +61,7 @@ namespace ShatterGame
 		List<SpriteObject> _lightning = new List<SpriteObject>();
 		List<Glow> _glows = new List<Glow>();
 		List<Glow> _puffs = new List<Glow>();
-		Matrix[] avatarBonesInWorld = new Matrix[71];
+		Matrix[] avatarBonesInWorld = new Matrix[AvatarRenderer.NumBones];
 		List<int> EnemyGrabBag = new List<int>();
 		TimeSpan CollectSoundTimer = TimeSpan.Zero;
 		TimeSpan NextEnemyTime = TimeSpan.Zero;

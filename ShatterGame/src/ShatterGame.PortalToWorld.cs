@@ -126,7 +126,7 @@ namespace ShatterGame {
                 for (int i = 0; i < 4; i++) {
                     plasma.RunAction(MultiAction.Create(ScaleTo.Create(new Vector3(.001f, .001f, 1), TimeSpan.FromSeconds(.4)),
                          ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(.4)),
-                         RotateBy.Create((float)Math.PI * 4, TimeSpan.FromSeconds(.4))));
+                         RotateBy.Create(MathHelper.Pi * 4, TimeSpan.FromSeconds(.4))));
                     // The sprite is hidden before its color and scale snap back, so the reset is
                     // never visible. The 1 ms durations make the snap almost instant.
                     plasma.RunAction(VisibleAction.Create(false));
@@ -137,7 +137,7 @@ namespace ShatterGame {
 
                     plasma2.RunAction(MultiAction.Create(ScaleTo.Create(new Vector3(.001f, .001f, 1), TimeSpan.FromSeconds(.4)),
                             ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(.4)),
-                            RotateBy.Create((float)Math.PI * 4, TimeSpan.FromSeconds(.4))));
+                            RotateBy.Create(MathHelper.Pi * 4, TimeSpan.FromSeconds(.4))));
                     plasma2.RunAction(VisibleAction.Create(false));
                     plasma2.RunAction(ColorTo.Create(Color.White, TimeSpan.FromSeconds(.001)));
                     plasma2.RunAction(ScaleTo.Create(new Vector3(1, 1, 1), TimeSpan.FromSeconds(.001)));
@@ -243,7 +243,7 @@ namespace ShatterGame {
                 for (int i = 0; i < 4; i++) {
                     plasma.RunAction(MultiAction.Create(ScaleTo.Create(new Vector3(.001f, .001f, 1), TimeSpan.FromSeconds(.4)),
                          ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(.4)),
-                         RotateBy.Create((float)Math.PI * 4, TimeSpan.FromSeconds(.4))));
+                         RotateBy.Create(MathHelper.Pi * 4, TimeSpan.FromSeconds(.4))));
                     plasma.RunAction(VisibleAction.Create(false));
                     plasma.RunAction(ColorTo.Create(Color.White, TimeSpan.FromSeconds(.001)));
                     plasma.RunAction(ScaleTo.Create(new Vector3(1, 1, 1), TimeSpan.FromSeconds(.001)));
@@ -252,7 +252,7 @@ namespace ShatterGame {
 
                     plasma2.RunAction(MultiAction.Create(ScaleTo.Create(new Vector3(.001f, .001f, 1), TimeSpan.FromSeconds(.4)),
                             ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(.4)),
-                            RotateBy.Create((float)Math.PI * 4, TimeSpan.FromSeconds(.4))));
+                            RotateBy.Create(MathHelper.Pi * 4, TimeSpan.FromSeconds(.4))));
                     plasma2.RunAction(VisibleAction.Create(false));
                     plasma2.RunAction(ColorTo.Create(Color.White, TimeSpan.FromSeconds(.001)));
                     plasma2.RunAction(ScaleTo.Create(new Vector3(1, 1, 1), TimeSpan.FromSeconds(.001)));
@@ -344,7 +344,7 @@ namespace ShatterGame {
                 for (int i = 0; i < 4; i++) {
                     plasma.RunAction(MultiAction.Create(ScaleTo.Create(new Vector3(.001f, .001f, 1), TimeSpan.FromSeconds(.4)),
                          ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(.4)),
-                         RotateBy.Create((float)Math.PI * 4, TimeSpan.FromSeconds(.4))));
+                         RotateBy.Create(MathHelper.Pi * 4, TimeSpan.FromSeconds(.4))));
                     plasma.RunAction(VisibleAction.Create(false));
                     plasma.RunAction(ColorTo.Create(Color.White, TimeSpan.FromSeconds(.001)));
                     plasma.RunAction(ScaleTo.Create(new Vector3(1, 1, 1), TimeSpan.FromSeconds(.001)));
@@ -353,7 +353,7 @@ namespace ShatterGame {
 
                     plasma2.RunAction(MultiAction.Create(ScaleTo.Create(new Vector3(.001f, .001f, 1), TimeSpan.FromSeconds(.4)),
                             ColorTo.Create(Color.TransparentWhite, TimeSpan.FromSeconds(.4)),
-                            RotateBy.Create((float)Math.PI * 4, TimeSpan.FromSeconds(.4))));
+                            RotateBy.Create(MathHelper.Pi * 4, TimeSpan.FromSeconds(.4))));
                     plasma2.RunAction(VisibleAction.Create(false));
                     plasma2.RunAction(ColorTo.Create(Color.White, TimeSpan.FromSeconds(.001)));
                     plasma2.RunAction(ScaleTo.Create(new Vector3(1, 1, 1), TimeSpan.FromSeconds(.001)));

@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework.Media;
 
 using XnaGame;
 using XnaGame.Actions;
+using XnaGame.Engine;
 using XnaGame.Renderables;
 using XnaGame.Sounds;
 using XnaGame.Utillities;
@@ -367,11 +368,11 @@ namespace ShatterGame
                 }
                 else
                 {
-                    _shatterAvatars[index].Position = new Vector3(1920+150, AvatarFloorLine, DepthAvatar - 200 * index);
+                    _shatterAvatars[index].Position = new Vector3(RenderManager.ScreenWidth + 150, AvatarFloorLine, DepthAvatar - 200 * index);
                 }
                 
                 _shatterAvatars[index].Scale = new Vector3(100, 100, 100);
-                _shatterAvatars[index].Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, (float)Math.PI);
+                _shatterAvatars[index].Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, MathHelper.Pi);
                 _shatterAvatars[index].RunTo(new Vector3(_multiPads[index].Position.X + _multiPads[index].Width / 2, AvatarFloorLine, DepthAvatar - 200 * index));
                 _shatterAvatars[index].AddChild(_avatarGuns[index]);
                 _shatterAvatars[index].Visible = true;
@@ -392,7 +393,7 @@ namespace ShatterGame
                     _shatterAvatars[index].KillAllActions();
                     _shatterAvatars[index].Position = new Vector3(-170, AvatarFloorLine, DepthAvatar - 200 * index);
                     _shatterAvatars[index].Scale = new Vector3(150, 150, 150);
-                    _shatterAvatars[index].Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, (float)Math.PI);
+                    _shatterAvatars[index].Rotation = Quaternion.CreateFromAxisAngle(Vector3.Up, MathHelper.Pi);
                     _shatterAvatars[index].RunTo(new Vector3(300, AvatarFloorLine, DepthAvatar - 200 * index));
                     _shatterAvatars[index].AddChild(_avatarGuns[index]);
                     _shatterAvatars[index].Visible = true;
