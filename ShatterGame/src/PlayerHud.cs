@@ -17,7 +17,7 @@ namespace ShatterGame
         private float _destinationPercent;
         private int _currentHealth;
 
-        public PlayerHud(Texture2D text, Texture2D fill) : base(text)
+        public PlayerHud(Texture2D frame, Texture2D fill) : base(frame)
         {
             _progressBar = new SpriteObject(fill);
             _progressBar.Position = new Vector3(1, -1, -5);

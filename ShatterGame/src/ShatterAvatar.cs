@@ -63,7 +63,7 @@ namespace ShatterGame
         /// The length of a RunTo move in milliseconds. OnTick also ends Running once _runTime
         /// exceeds it.
         /// </summary>
-        private static float _speed = 1000;
+        private static float _runDuration = 1000;
         #endregion
 
         public Boolean Controllable;
@@ -154,7 +154,7 @@ namespace ShatterGame
             // larger X, 3π/4 (135°) otherwise.
             var faceRight = RotateTo.Create(Quaternion.CreateFromAxisAngle(Vector3.Up, MathHelper.Pi + MathHelper.PiOver4), TimeSpan.FromSeconds(.25));
             var faceLeft = RotateTo.Create(Quaternion.CreateFromAxisAngle(Vector3.Up, MathHelper.PiOver2 + MathHelper.PiOver4), TimeSpan.FromSeconds(.25));
-            var move = MoveTo.Create(dest, TimeSpan.FromMilliseconds(_speed));
+            var move = MoveTo.Create(dest, TimeSpan.FromMilliseconds(_runDuration));
             if (dest.X > Position.X)
             {
                 RunAction(MultiAction.Create(move, faceRight));
@@ -230,9 +230,9 @@ namespace ShatterGame
                 if (_currentAction == AvatarState.Running)
                 {
                     _runTime += dt;
-                    // Running ends after _speed (1000 ms), the same length as the MoveTo in RunTo.
-                    // Stick input is ignored until then.
-                    if (_runTime.TotalMilliseconds > _speed)
+                    // Running ends after _runDuration (1000 ms), the same length as the MoveTo in
+                    // RunTo. Stick input is ignored until then.
+                    if (_runTime.TotalMilliseconds > _runDuration)
                     {
                         _currentAction = AvatarState.Idle;
                     }

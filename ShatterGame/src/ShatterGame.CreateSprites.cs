@@ -414,9 +414,9 @@ namespace ShatterGame
             // this pairing or every later index shifts out of step.
             for (int i = 0; i < 10; ++i)
             {
-                Enemy temp = new Enemy(Textures["Art/game_pieces/black_goo"], Enemy.EnemyType.D9);
-                _enemies.Add(temp);
-                temp.Visible = false;
+                Enemy enemy = new Enemy(Textures["Art/game_pieces/black_goo"], Enemy.EnemyType.D9);
+                _enemies.Add(enemy);
+                enemy.Visible = false;
                 _glows.Add(new Glow(Textures["Art/fx/blackglow"], Enemy.EnemyType.D9));
             }
             // After the D9 block, the fixed pools add 20 Stealth, 40 Speedy and 15 each of Green,
@@ -424,51 +424,51 @@ namespace ShatterGame
             // both lists start empty.
             for (int i = 0; i < 20; ++i)
             {
-                Enemy temp = new Enemy(Textures["Art/game_pieces/stealth"], Enemy.EnemyType.Stealth);
-                _enemies.Add(temp);
-                temp.Visible = false;
+                Enemy enemy = new Enemy(Textures["Art/game_pieces/stealth"], Enemy.EnemyType.Stealth);
+                _enemies.Add(enemy);
+                enemy.Visible = false;
                 _glows.Add(new Glow(Textures["Art/fx/blackglow"], Enemy.EnemyType.Stealth));
             }
             for (int i = 0; i < 15; ++i)
             {
-                Enemy temp = new Enemy(Textures["Art/game_pieces/green"], Enemy.EnemyType.Green);
-                _enemies.Add(temp);
-                temp.Visible = false;
+                Enemy enemy = new Enemy(Textures["Art/game_pieces/green"], Enemy.EnemyType.Green);
+                _enemies.Add(enemy);
+                enemy.Visible = false;
                 _glows.Add(new Glow(Textures["Art/fx/greenglow"], Enemy.EnemyType.Green));
             }
             for (int i = 0; i < 15; ++i)
             {
-                Enemy temp = new Enemy(Textures["Art/game_pieces/orange"], Enemy.EnemyType.Orange);
-                _enemies.Add(temp);
-                temp.Visible = false;
+                Enemy enemy = new Enemy(Textures["Art/game_pieces/orange"], Enemy.EnemyType.Orange);
+                _enemies.Add(enemy);
+                enemy.Visible = false;
                 _glows.Add(new Glow(Textures["Art/fx/orangeglow"], Enemy.EnemyType.Orange));
             }
             for (int i = 0; i < 40; ++i)
             {
-                Enemy temp = new Enemy(Textures["Art/game_pieces/enemy_1_small"], Enemy.EnemyType.Speedy);
-                _enemies.Add(temp);
-                temp.Visible = false;
+                Enemy enemy = new Enemy(Textures["Art/game_pieces/enemy_1_small"], Enemy.EnemyType.Speedy);
+                _enemies.Add(enemy);
+                enemy.Visible = false;
                 _glows.Add(new Glow(Textures["Art/fx/orangeglow"], Enemy.EnemyType.Speedy));
             }
             for (int i = 0; i < 15; ++i)
             {
-                Enemy temp = new Enemy(Textures["Art/game_pieces/blue"], Enemy.EnemyType.Blue);
-                _enemies.Add(temp);
-                temp.Visible = false;
+                Enemy enemy = new Enemy(Textures["Art/game_pieces/blue"], Enemy.EnemyType.Blue);
+                _enemies.Add(enemy);
+                enemy.Visible = false;
                 _glows.Add(new Glow(Textures["Art/fx/blueglow"], Enemy.EnemyType.Blue));
             }
             for (int i = 0; i < 15; ++i)
             {
-                Enemy temp = new Enemy(Textures["Art/game_pieces/pink"], Enemy.EnemyType.Pink);
-                _enemies.Add(temp);
-                temp.Visible = false;
+                Enemy enemy = new Enemy(Textures["Art/game_pieces/pink"], Enemy.EnemyType.Pink);
+                _enemies.Add(enemy);
+                enemy.Visible = false;
                 _glows.Add(new Glow(Textures["Art/fx/pinkglow"], Enemy.EnemyType.Pink));
             }
             for (int i = 0; i < 15; ++i)
             {
-                Enemy temp = new Enemy(Textures["Art/game_pieces/red"], Enemy.EnemyType.Red);
-                _enemies.Add(temp);
-                temp.Visible = false;
+                Enemy enemy = new Enemy(Textures["Art/game_pieces/red"], Enemy.EnemyType.Red);
+                _enemies.Add(enemy);
+                enemy.Visible = false;
                 _glows.Add(new Glow(Textures["Art/fx/redglow"], Enemy.EnemyType.Red));
             }
 
@@ -503,21 +503,21 @@ namespace ShatterGame
             // are not attached to SceneRoot here.
             for (int i = 0; i < 200; ++i)
             {
-                Ammo temp = new Ammo(Textures["Art/game_pieces/bullet_final"]);
-                _ammo.Add(temp);
-                temp.Visible = false;
+                Ammo ammo = new Ammo(Textures["Art/game_pieces/bullet_final"]);
+                _ammo.Add(ammo);
+                ammo.Visible = false;
             }
 
             // Player and enemy bullets are allocated in pairs, so both pools end up holding 200
             // entries each. The player bullets reuse the ammo texture.
             for (int i = 0; i < 200; ++i)
             {
-                Bullet temp = new Bullet(Textures["Art/game_pieces/enemy_bullet"]);
-                Bullet tempPlayer = new Bullet(Textures["Art/game_pieces/bullet_final"]);
-                _bullets.Add(tempPlayer);
-                _enemyBullets.Add(temp);
-                temp.Visible = false;
-                tempPlayer.Visible = false;
+                Bullet enemyBullet = new Bullet(Textures["Art/game_pieces/enemy_bullet"]);
+                Bullet playerBullet = new Bullet(Textures["Art/game_pieces/bullet_final"]);
+                _bullets.Add(playerBullet);
+                _enemyBullets.Add(enemyBullet);
+                enemyBullet.Visible = false;
+                playerBullet.Visible = false;
             }
 
             // i % 3 cycles through the three bolt textures, so the six bolts are created in the

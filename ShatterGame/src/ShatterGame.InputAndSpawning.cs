@@ -525,12 +525,12 @@ namespace ShatterGame
             {
                 EnemiesInWave--;
 
-                int enemy = XnaGame.XnaGame.Random.Next(0, EnemyGrabBag.Count - 1);
-                int enemynum = EnemyGrabBag[enemy];
+                int bagIndex = XnaGame.XnaGame.Random.Next(0, EnemyGrabBag.Count - 1);
+                int enemynum = EnemyGrabBag[bagIndex];
 
                 // Each bag entry is used once. The bag is refilled when it empties, so every type
                 // keeps its share.
-                EnemyGrabBag.RemoveAt(enemy);
+                EnemyGrabBag.RemoveAt(bagIndex);
                 if (EnemyGrabBag.Count == 0)
                 {
                     FillGrabBag();

@@ -419,10 +419,10 @@ namespace ShatterGame
         public void FireShotGun(PlayerIndex player)
         {
             int index = (int)player;
-            Vector3 gunpostion = _avatarGuns[(int)player].GunPosition;
+            Vector3 gunPosition = _avatarGuns[(int)player].GunPosition;
             // Bullets are forced onto the bullet depth plane so they draw in front of the avatars
             // whatever the gun's own Z.
-            gunpostion.Z = DepthBullet;
+            gunPosition.Z = DepthBullet;
 
             int cursor = index;
             // In single player all aiming uses cursor slot 4, the cursor
@@ -439,8 +439,8 @@ namespace ShatterGame
             var cursorTargetX = _playerCusors[cursor].Position.X + _playerCusors[cursor].Width / 2;
             var cursorTargetY = _playerCusors[cursor].Position.Y - _playerCusors[cursor].Height / 2;
 
-            var oldX = gunpostion.X;
-            var oldY = gunpostion.Y;
+            var oldX = gunPosition.X;
+            var oldY = gunPosition.Y;
 
             var fired = false;
 
@@ -483,7 +483,7 @@ namespace ShatterGame
                         b.Velocity = new Vector3(target_x - oldX, target_y - oldY, 0);
                         b.Velocity.Normalize();
                         b.Velocity *= (1400 + Random.Next(0, 400));
-                        b.Position = gunpostion;
+                        b.Position = gunPosition;
                         b.Visible = true;
                         b.Scale = new Vector3(0.5f, 0.5f, 1f);
                         b.Color = Color.White;
@@ -526,7 +526,7 @@ namespace ShatterGame
             medal.Pivot = new Vector3(35, -35, 0);
             medal.Scale = new Vector3(0.6f, 0.6f, 1);
             _TrophySound.Play();
-            // RunAction calls appear to queue in order: shrink, hold, fade over 1 s, hide, then
+            // RunAction calls queue in order: shrink, hold, fade over 1 s, hide, then
             // KillAction. The label holds 1.4 s, about the medal's 0.2 + 1.2, so both fade
             // together.
             medal.RunAction(ScaleTo.Create(new Vector3(0.4f, 0.4f, 1.0f), TimeSpan.FromSeconds(0.2f)));

@@ -178,9 +178,10 @@ namespace ShatterGame
         GameObject city2Left, city2Right;
         SpriteObject city3Left, city3Right;
         /// <summary>
-        /// b6 to b8 reuse the textures of b2 to b4 to fill the right-hand group.
+        /// building6 to building8 reuse the textures of building2 to building4 to fill the right-hand
+        /// group.
         /// </summary>
-        SpriteObject b1, b2, b3, b4, b5, b6, b7, b8;
+        SpriteObject building1, building2, building3, building4, building5, building6, building7, building8;
         Vector3 _lastPosition = new Vector3(-1, -1, -1);
 
         public CityBack(Texture2D tx) : base(tx) 
@@ -202,24 +203,24 @@ namespace ShatterGame
             city3Left = new SpriteObject(textures["Art/city_scape/city3_left"]);
             city3Right = new SpriteObject(textures["Art/city_scape/city3_right"]);
 
-            b1 = new SpriteObject(textures["Art/city_scape/building_1"]);
-            b2 = new SpriteObject(textures["Art/city_scape/building_2"]);
-            b3 = new SpriteObject(textures["Art/city_scape/building_3"]);
-            b4 = new SpriteObject(textures["Art/city_scape/building_4"]);
-            b5 = new SpriteObject(textures["Art/city_scape/building_5"]);
-            b6 = new SpriteObject(textures["Art/city_scape/building_2"]);
-            b7 = new SpriteObject(textures["Art/city_scape/building_3"]);
-            b8 = new SpriteObject(textures["Art/city_scape/building_4"]);
+            building1 = new SpriteObject(textures["Art/city_scape/building_1"]);
+            building2 = new SpriteObject(textures["Art/city_scape/building_2"]);
+            building3 = new SpriteObject(textures["Art/city_scape/building_3"]);
+            building4 = new SpriteObject(textures["Art/city_scape/building_4"]);
+            building5 = new SpriteObject(textures["Art/city_scape/building_5"]);
+            building6 = new SpriteObject(textures["Art/city_scape/building_2"]);
+            building7 = new SpriteObject(textures["Art/city_scape/building_3"]);
+            building8 = new SpriteObject(textures["Art/city_scape/building_4"]);
 
-            city1Left.AddChild(b1);
-            city1Left.AddChild(b2);
-            city1Left.AddChild(b3);
-            city1Left.AddChild(b4);
+            city1Left.AddChild(building1);
+            city1Left.AddChild(building2);
+            city1Left.AddChild(building3);
+            city1Left.AddChild(building4);
 
-            city1Right.AddChild(b5);
-            city1Right.AddChild(b6);
-            city1Right.AddChild(b7);
-            city1Right.AddChild(b8);
+            city1Right.AddChild(building5);
+            city1Right.AddChild(building6);
+            city1Right.AddChild(building7);
+            city1Right.AddChild(building8);
 
             //BACKGROUND
             AddChild(backLeft);
@@ -253,14 +254,14 @@ namespace ShatterGame
 
 
             //buildings
-            b1.Position = new Vector3(100, -847 + b1.Height, 0);
-            b2.Position = new Vector3(400, -847 + b2.Height, 0);
-            b3.Position = new Vector3(800, -847 + b3.Height, 0);
-            b4.Position = new Vector3(1200, -847 + b4.Height, 0);
-            b5.Position = new Vector3(1600, -847 + b5.Height, 0);
-            b6.Position = new Vector3(2000, -847 + b6.Height, 0);
-            b7.Position = new Vector3(2500, -847 + b7.Height, 0);
-            b8.Position = new Vector3(3200, -847 + b8.Height, 0);
+            building1.Position = new Vector3(100, -847 + building1.Height, 0);
+            building2.Position = new Vector3(400, -847 + building2.Height, 0);
+            building3.Position = new Vector3(800, -847 + building3.Height, 0);
+            building4.Position = new Vector3(1200, -847 + building4.Height, 0);
+            building5.Position = new Vector3(1600, -847 + building5.Height, 0);
+            building6.Position = new Vector3(2000, -847 + building6.Height, 0);
+            building7.Position = new Vector3(2500, -847 + building7.Height, 0);
+            building8.Position = new Vector3(3200, -847 + building8.Height, 0);
 
             //BACKGROUND
             backLeft.Position = new Vector3(0, 0, -20);

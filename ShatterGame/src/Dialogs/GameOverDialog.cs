@@ -173,7 +173,7 @@ namespace ShatterGame.Dialogs
             Enabled = false;
             RunAction(ScaleTo.Create(new Vector3(1.06f, 1.06f, 1f), TimeSpan.FromSeconds(.1)));
             RunAction(ScaleTo.Create(new Vector3(.001f, .001f, 1f), TimeSpan.FromSeconds(.2)));
-            // The actions appear to run in sequence: a small bulge, then a shrink, then the panel
+            // The actions run in sequence: a small bulge, then a shrink, then the panel
             // removes itself.
             RunAction(KillAction.Create());
         }

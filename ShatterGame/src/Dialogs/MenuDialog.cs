@@ -154,7 +154,7 @@ namespace ShatterGame.Dialogs
             // If we are moving up, the buttons need to be up
             if (b == Buttons.DPadUp || b == Buttons.LeftThumbstickUp || b == Buttons.RightThumbstickUp)
             {
-                Selection temp = _selectorSpot;
+                Selection prev = _selectorSpot;
                 // The enum order must match the on-screen order of the items. The clamp keeps Up
                 // from stepping into None.
                 _selectorSpot--;
@@ -163,7 +163,7 @@ namespace ShatterGame.Dialogs
 
                 // The select sound plays only when the selection actually moved, not when pushing
                 // against either end.
-                if (temp != _selectorSpot)
+                if (prev != _selectorSpot)
                 {
                     Cue sound = XnaGame.XnaGame.GameSoundBank.GetCue("select");
                     sound.Play();
@@ -171,13 +171,13 @@ namespace ShatterGame.Dialogs
             }
             else if (b == Buttons.DPadDown || b == Buttons.LeftThumbstickDown || b == Buttons.RightThumbstickDown)
             {
-                Selection temp = _selectorSpot;
+                Selection prev = _selectorSpot;
                 _selectorSpot++;
                 // The clamp keeps Down from stepping past Exit.
                 if (_selectorSpot >= Selection.Exit)
                     _selectorSpot = Selection.Exit;
 
-                if (temp != _selectorSpot)
+                if (prev != _selectorSpot)
                 {
                     Cue sound = XnaGame.XnaGame.GameSoundBank.GetCue("select");
                     sound.Play();

@@ -140,13 +140,13 @@ namespace ShatterGame.Dialogs
                 return Selection.Resume;
             else if (b == Buttons.DPadUp || b == Buttons.LeftThumbstickUp || b == Buttons.RightThumbstickUp)
             {
-                Selection temp = _selectorSpot;
+                Selection prev = _selectorSpot;
                 _selectorSpot--;
                 // The clamp keeps Up from stepping into None.
                 if (_selectorSpot <= Selection.Resume)
                     _selectorSpot = Selection.Resume;
 
-                if (temp != _selectorSpot)
+                if (prev != _selectorSpot)
                 {
                     Cue sound = XnaGame.XnaGame.GameSoundBank.GetCue("select");
                     sound.Play();
@@ -154,12 +154,12 @@ namespace ShatterGame.Dialogs
             }
             else if (b == Buttons.DPadDown || b == Buttons.LeftThumbstickDown || b == Buttons.RightThumbstickDown)
             {
-                Selection temp = _selectorSpot;
+                Selection prev = _selectorSpot;
                 _selectorSpot++;
                 if (_selectorSpot >= Selection.QuitToMenu)
                     _selectorSpot = Selection.QuitToMenu;
 
-                if (temp != _selectorSpot)
+                if (prev != _selectorSpot)
                 {
                     Cue sound = XnaGame.XnaGame.GameSoundBank.GetCue("select");
                     sound.Play();
