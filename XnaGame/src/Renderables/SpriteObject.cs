@@ -174,11 +174,9 @@ namespace XnaGame.Renderables
             {
                 if (renderer.ProjectionStyle == Camera.CameraStyle.Orthographic  )
                 {
-                    Matrix viewMatrix = renderer.ViewMatrix;
-                    Matrix projectionMatrix = renderer.ProjectionMatrix;
                     renderer.BasicEffect.World = this.LocalToWorld;
-                    renderer.BasicEffect.View = viewMatrix;
-                    renderer.BasicEffect.Projection = projectionMatrix;
+                    renderer.BasicEffect.View = renderer.ViewMatrix;
+                    renderer.BasicEffect.Projection = renderer.ProjectionMatrix;
                 }
                 else // orthographic in the middle of projection
                 {
@@ -186,8 +184,7 @@ namespace XnaGame.Renderables
                     // the perspective projection and divides by W to get a normalized depth for
                     // all four vertices. The effect's matrices are left as already set.
                     Matrix transMatrix = Matrix.CreateTranslation(new Vector3( 0, 0, renderer.ViewMatrix.M43 ));
-                    Matrix projTransform = renderer.ProjectionMatrix;
-                    var vector = Vector4.Transform(new Vector3(0.0f, 0.0f, this.LocalToWorld.M43), transMatrix * projTransform);
+                    var vector = Vector4.Transform(new Vector3(0.0f, 0.0f, this.LocalToWorld.M43), transMatrix * renderer.ProjectionMatrix);
 
                     var transformedZ = vector.Z / vector.W;
                     this.Vertices[0].Position.Z = transformedZ;
